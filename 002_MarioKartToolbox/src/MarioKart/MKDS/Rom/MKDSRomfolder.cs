@@ -1,0 +1,85 @@
+/*
+ * Opens an unpacked project folder. It reads the XML project file for header data, loads arm9.bin
+ * from the same folder into a region-specific MKDSARM9, and builds FSRoot from the data subfolder.
+ * Save writes only arm9.bin back; it does not write FSRoot.
+ */
+using LibFoundation.FileSystem;
+using System;
+using System.IO;
+
+namespace MarioKartToolbox.MarioKart.MKDS.Rom
+{
+    public class MKDSRomFolder : MKDS
+    {
+        #region Fiels
+        private readonly string _romFolderPath;
+
+        private readonly string _romInfoPath;
+
+        private readonly NDSProjectFile _ndsProjectFile;
+        #endregion
+
+        #region Constructor
+        public MKDSRomFolder(string romInfoPath)
+        {
+            // All other paths are built from this folder with backslashes, so arm9.bin and the
+            // data folder have to sit beside the project file.
+            _romFolderPath = Path.GetDirectoryName(romInfoPath);
+
+            _romInfoPath = romInfoPath;
+            _ndsProjectFile = ProjectFile.FromByteArray<NDSProjectFile>(File.ReadAllBytes(romInfoPath));
+
+            byte[] arm9bin;
+            // Any read failure, not only a missing file, is reported with this one message.
+            try
+            {
+                arm9bin = File.ReadAllBytes($"{_romFolderPath}\\arm9.bin");
+            }
+            catch {
+                throw new Exception("arm9.bin file not found!");
+            }
+
+            // The region comes from the project file's header game code, chosen the same way as
+            // for a full image.
+            switch (_ndsProjectFile.RomInfo.Header.GameCode)
+            {
+                case "AMCP":
+                    if (_ndsProjectFile.RomInfo.NitroFooter != null)
+                    {
+                        ARM9 = new MKDSARM9(arm9bin, _ndsProjectFile.RomInfo.Header.MainRamAddress, _ndsProjectFile.RomInfo.NitroFooter._start_ModuleParamsOffset, MKDSRegion.EU);
+                    }
+                    else
+                    {
+                        ARM9 = new MKDSARM9(arm9bin, _ndsProjectFile.RomInfo.Header.MainRamAddress, MKDSRegion.EU);
+                    }
+                    break;
+                case "AMCE":
+                    if (_ndsProjectFile.RomInfo.NitroFooter != null)
+                    {
+                        ARM9 = new MKDSARM9(arm9bin, _ndsProjectFile.RomInfo.Header.MainRamAddress, _ndsProjectFile.RomInfo.NitroFooter._start_ModuleParamsOffset, MKDSRegion.US);
+                    }
+                    else
+                    {
+                        ARM9 = new MKDSARM9(arm9bin, _ndsProjectFile.RomInfo.Header.MainRamAddress, MKDSRegion.US);
+                    }
+                    break;
+                case "AMCJ":
+                    throw new Exception("Unsupported Region! (Japan)");
+                default:
+                    throw new Exception($"Unknown Game Code! ({_ndsProjectFile.RomInfo.Header.GameCode})");
+            }
+
+            FSRoot = FSDirectory.CreateFromDisk($"{_romFolderPath}\\data", FSDirectory.CreationFlags.FullPath);
+        }
+        #endregion
+
+        #region Methods
+        public override void Save()
+        {
+            // Overwrites arm9.bin with the program bytes, including all changes made through the
+            // setters.
+            File.WriteAllBytes($"{_romFolderPath}\\arm9.bin", ARM9.Write());
+        }
+        #endregion
+    }
+}

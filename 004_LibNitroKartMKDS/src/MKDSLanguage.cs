@@ -1,0 +1,13 @@
+namespace LibNitroKart.MKDS
+{
+    public enum MKDSLanguage
+    {
+        English,
+        Italian,
+        German,
+        French,
+        Spanish,
+        Japanese,
+        Korean
+    }
+}

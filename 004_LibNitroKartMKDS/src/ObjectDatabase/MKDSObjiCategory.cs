@@ -1,0 +1,11 @@
+namespace LibNitroKart.MKDS.ObjectDatabase
+{
+    public enum MKDSObjiCategory
+    {
+        Various,
+        Enemies,
+        Scenery,
+        Hazards,
+        GlobalObjects
+    }
+}

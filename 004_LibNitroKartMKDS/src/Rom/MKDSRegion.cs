@@ -1,0 +1,9 @@
+namespace LibNitroKart.MKDS.Rom
+{
+    public enum MKDSRegion
+    {
+        EU,
+        JP,
+        US
+    }
+}
