@@ -19,7 +19,8 @@ namespace LibFoundation.FileSystem
         public enum CreationFlags
         {
             Linked = 1,
-            ArcFolders = 2
+            ArcFolders = 2,
+            FullPath = 4
         }
 
         public bool IsRoot => Parent == null;
@@ -80,10 +81,21 @@ namespace LibFoundation.FileSystem
         /// first made as a root whose DirPath is its full disk path, then renamed and hooked under
         /// its parent, so only the top node keeps the name "/". With ArcFolders, folders ending in
         /// "_arc" and ".narc" files are skipped. With Linked, files read and write the disk on use;
-        /// otherwise their bytes are loaded now.
+        /// otherwise their bytes are loaded now. With FullPath, the folder itself hangs under a new
+        /// root by its own name, so "/data/x" finds data/x, and its files are linked.
         /// </summary>
         public static FSDirectory CreateFromDisk(string path, CreationFlags flags)
         {
+            if (flags.HasFlag(CreationFlags.FullPath))
+            {
+                var root = new FSDiskDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path)), "/", null);
+                var folder = CreateFromDisk(path, (flags & ~CreationFlags.FullPath) | CreationFlags.Linked);
+                folder.Parent = root;
+                folder.Name = new DirectoryInfo(path).Name;
+                root.AddEntry(folder);
+                return root;
+            }
+
             var current = new FSDiskDirectory(path, "/", null);
             
             var current0 = new DirectoryInfo(path);
@@ -149,7 +161,7 @@ namespace LibFoundation.FileSystem
         /// </summary>
         public TreeNode GetTreeNodes(bool getFiles)
         {
-            var treeNode = new TreeNode(Name) {ImageKey = "folder", SelectedImageKey = "folder"};
+            var treeNode = new TreeNode(Name) {ImageKey = "folder", SelectedImageKey = "folder", Tag = this};
 
             foreach (var directory in EnumerateDirectories())
                 treeNode.Nodes.Add(directory.GetTreeNodes(getFiles));
@@ -158,7 +170,7 @@ namespace LibFoundation.FileSystem
             {
                 foreach (var file in EnumerateFiles())
                     treeNode.Nodes.Add(new TreeNode(file.Name)
-                        {ImageKey = System.IO.Path.GetExtension(file.Name), SelectedImageKey = System.IO.Path.GetExtension(file.Name)});
+                        {ImageKey = System.IO.Path.GetExtension(file.Name), SelectedImageKey = System.IO.Path.GetExtension(file.Name), Tag = file});
             }
 
             return treeNode;

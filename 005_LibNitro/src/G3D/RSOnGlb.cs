@@ -1,4 +1,4 @@
-using LibNitro.Collections;
+using LibFoundation.Math;
 
 namespace LibNitro.G3D {
 	public class RSOnGlb {

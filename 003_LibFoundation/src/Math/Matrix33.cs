@@ -1,6 +1,8 @@
 using System;
 
-namespace LibNitro.Collections {
+namespace LibFoundation.Math {
+	using Math = System.Math;
+
 	/// <summary>
 	/// Represents a standard 3x3 Matrix.
 	/// This Matrix is used when coordinates are stored as row vectors.
