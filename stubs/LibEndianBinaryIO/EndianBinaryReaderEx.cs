@@ -59,12 +59,18 @@ namespace LibEndianBinaryIO
             if (type == typeof(string))
             {
                 var size = member.GetAttribute<BinaryFixedSizeAttribute>();
-                string value = size != null ? ReadString(Encoding.ASCII, size.Size) : ReadStringNT(Encoding.ASCII);
+                string value = size != null ? ReadString(Encoding.ASCII, size.Size).TrimEnd('\0') : ReadStringNT(Encoding.ASCII);
                 var signature = member.GetAttribute<BinaryStringSignatureAttribute>();
                 if (signature != null && value != signature.Signature)
                     throw new InvalidDataException($"Signature {signature.Signature} expected, {value} found.");
                 return value;
             }
+            if (type.IsEnum) return Enum.ToObject(type, ReadValue(Enum.GetUnderlyingType(type)));
+            return ReadValue(type);
+        }
+
+        private object ReadValue(Type type)
+        {
             if (type == typeof(byte)) return ReadByte();
             if (type == typeof(sbyte)) return ReadSByte();
             if (type == typeof(ushort)) return ReadUInt16();

@@ -54,6 +54,7 @@ namespace LibEndianBinaryIO
                     default: throw new NotSupportedException("Fixed-point numbers are 8, 16 or 32 bits wide.");
                 }
             }
+            if (value is Enum) value = Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType()));
             switch (value)
             {
                 case string text:

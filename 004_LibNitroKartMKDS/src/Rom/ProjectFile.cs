@@ -9,7 +9,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 
-namespace MarioKartToolbox.MarioKart.MKDS.Rom
+namespace LibNitroKart.MKDS.Rom
 {
     [Serializable()]
     [XmlRoot("EFEProject")]

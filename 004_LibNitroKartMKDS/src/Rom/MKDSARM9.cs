@@ -9,7 +9,7 @@
  */
 using System;
 
-namespace MarioKartToolbox.MarioKart.MKDS.Rom
+namespace LibNitroKart.MKDS.Rom
 {
     public class MKDSARM9
     {

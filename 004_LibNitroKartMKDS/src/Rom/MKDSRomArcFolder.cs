@@ -5,7 +5,7 @@
 using LibFoundation.FileSystem;
 using System;
 
-namespace MarioKartToolbox.MarioKart.MKDS.Rom
+namespace LibNitroKart.MKDS.Rom
 {
     public class MKDSRomArcFolder : MKDSRomFolder
     {

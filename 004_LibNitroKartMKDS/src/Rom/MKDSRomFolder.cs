@@ -1,13 +1,14 @@
 /*
  * Opens an unpacked project folder. It reads the XML project file for header data, loads arm9.bin
- * from the same folder into a region-specific MKDSARM9, and builds FSRoot from the data subfolder.
- * Save writes only arm9.bin back; it does not write FSRoot.
+ * from the same folder into a region-specific MKDSARM9, and builds FSRoot from the data subfolder,
+ * whose files are linked to the disk. Save writes arm9.bin back; file edits reach the disk as they
+ * are made. Build writes a cartridge image from the project.
  */
 using LibFoundation.FileSystem;
 using System;
 using System.IO;
 
-namespace MarioKartToolbox.MarioKart.MKDS.Rom
+namespace LibNitroKart.MKDS.Rom
 {
     public class MKDSRomFolder : MKDS
     {
@@ -70,6 +71,7 @@ namespace MarioKartToolbox.MarioKart.MKDS.Rom
             }
 
             FSRoot = FSDirectory.CreateFromDisk($"{_romFolderPath}\\data", FSDirectory.CreationFlags.FullPath);
+            GameName = _ndsProjectFile.RomInfo.Title;
         }
         #endregion
 
@@ -79,6 +81,29 @@ namespace MarioKartToolbox.MarioKart.MKDS.Rom
             // Overwrites arm9.bin with the program bytes, including all changes made through the
             // setters.
             File.WriteAllBytes($"{_romFolderPath}\\arm9.bin", ARM9.Write());
+        }
+
+        /// <summary>
+        /// Writes a cartridge image of the project to the stream, packing *_arc folders back into
+        /// their .carc archives.
+        /// </summary>
+        public void Build(Stream stream)
+        {
+            var info = _ndsProjectFile.RomInfo;
+            var rom = new NDS
+            {
+                Header = info.Header,
+                StaticFooter = info.NitroFooter,
+                MainRom = ARM9.Write(),
+                SubRom = info.SubRom,
+                MainOverlayTable = info.MainOverlayTable,
+                SubOverlayTable = info.SubOverlayTable,
+                OverlayFiles = info.OverlayFiles,
+                Banner = info.Banner
+            };
+            rom.FromFileSystem(FSRoot.PackArchives());
+            byte[] image = rom.Write();
+            stream.Write(image, 0, image.Length);
         }
         #endregion
     }

@@ -7,7 +7,7 @@ using LibNitro.Rom;
 using System;
 using System.IO;
 
-namespace MarioKartToolbox.MarioKart.MKDS.Rom
+namespace LibNitroKart.MKDS.Rom
 {
     public class MKDSRomFile : MKDS
     {
@@ -16,6 +16,11 @@ namespace MarioKartToolbox.MarioKart.MKDS.Rom
 
         private readonly NDS _rom;
         #endregion
+
+        /// <summary>
+        /// The image as read, for exporting it as a project.
+        /// </summary>
+        public NDS Rom => _rom;
 
         #region Constructor
         public MKDSRomFile(string path)
@@ -57,6 +62,7 @@ namespace MarioKartToolbox.MarioKart.MKDS.Rom
             // FSRoot is a separate tree; edits to it reach the image only through FromFileSystem
             // in Save.
             FSRoot = _rom.ToFileSystem();
+            GameName = _rom.Title;
         }
         #endregion
 
