@@ -1,0 +1,60 @@
+/*
+ * Stand-in for the console's 3D model runtime (see README.md): reads the common headers of its
+ * resource files, that is the file header with its block list, and the name dictionaries. Nothing
+ * deeper is decoded.
+ */
+using System.IO;
+using System.Text;
+
+namespace LibNitro.G3D.BinRes
+{
+    internal static class G3dFile
+    {
+        internal static ushort U16(byte[] data, int offset) => (ushort) (data[offset] | (data[offset + 1] << 8));
+
+        internal static int S32(byte[] data, int offset) =>
+            data[offset] | (data[offset + 1] << 8) | (data[offset + 2] << 16) | (data[offset + 3] << 24);
+
+        internal static bool HasSignature(byte[] data, int offset, string signature) =>
+            data.Length >= offset + 4 && Encoding.ASCII.GetString(data, offset, 4) == signature;
+
+        /// <summary>
+        /// Checks the file's signature and returns the offset of its block that has the given
+        /// signature, or -1 when it has none. The header holds the block count at 0x0E and the block
+        /// offsets from 0x10.
+        /// </summary>
+        internal static int FindBlock(byte[] data, string fileSignature, string blockSignature)
+        {
+            if (data == null || !HasSignature(data, 0, fileSignature))
+                throw new InvalidDataException("Not a " + fileSignature + " file.");
+            int count = U16(data, 0x0E);
+            for (int i = 0; i < count; i++)
+            {
+                int offset = S32(data, 0x10 + i * 4);
+                if (HasSignature(data, offset, blockSignature))
+                    return offset;
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// Reads a name dictionary: the entry count at +1, the entry table's offset at +6; the table
+        /// holds its unit size, the names' offset and then one 32-bit offset a name.
+        /// </summary>
+        internal static string[] ReadNames(byte[] data, int dict, out int[] offsets)
+        {
+            int count = data[dict + 1];
+            int entries = dict + U16(data, dict + 6);
+            int unit = U16(data, entries);
+            int names = entries + U16(data, entries + 2);
+            var result = new string[count];
+            offsets = new int[count];
+            for (int i = 0; i < count; i++)
+            {
+                offsets[i] = S32(data, entries + 4 + i * unit);
+                result[i] = Encoding.ASCII.GetString(data, names + i * 16, 16).TrimEnd('\0');
+            }
+            return result;
+        }
+    }
+}
