@@ -89,7 +89,7 @@ namespace LibLevelEditor.UI.InteractiveRenderControl
                 foreach (var selectedObject in SelectedObjects)
                 {
                     foreach (RenderGroup renderGroup in SelectedRenderEntity.RenderGroups)
-                        renderGroup.RemoveObject(selectedObject);
+                        renderGroup.RemoveObject(selectedObject.Object);
                 }
 
                 // The list is cleared after the loop, not inside it, so it stays unchanged while

@@ -11,7 +11,7 @@ namespace LibLevelEditor.UI.InteractiveRenderControl
         public object Object;
         public int SubIndex;
 
-        public SelectedObject(object o, int subidx)
+        public SelectedObject(object o, int subidx = 0)
         {
             Object = o;
             SubIndex = subidx;

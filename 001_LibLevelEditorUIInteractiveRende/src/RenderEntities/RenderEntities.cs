@@ -27,6 +27,7 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
 
         protected readonly RenderContext _context = new RenderContext(new DS3DGl());
         public InteractionMode InteractionMode { get; set; } = new PointerMode3D();
+        public ICollision Collision { get; set; }
 
         protected InteractiveRenderEntity()
         {
@@ -425,8 +426,8 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
             BgColor = Color.FromArgb(51, 51, 51);
         }
 
-        public ICollision Collision { get; set; }
         public Mouse3DPlane MousePlane { get; set; }
+        public float CameraDistance { get; set; } = 250;
 
         public override void Initialize(TextureManager texManager)
         {
@@ -518,9 +519,9 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
             Gl.glClearStencil(0);                 //Clear the stencil 
             Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT | Gl.GL_STENCIL_BUFFER_BIT); //Clear the z-buffer
 
-            float eyeX = 250 * _camRotXCos * _camRotYCos + CameraDestination.X;
-            float eyeY = 250 * _camRotYSin + CameraDestination.Y;
-            float eyeZ = 250 * _camRotXSin * _camRotYCos + CameraDestination.Z;
+            float eyeX = CameraDistance * _camRotXCos * _camRotYCos + CameraDestination.X;
+            float eyeY = CameraDistance * _camRotYSin + CameraDestination.Y;
+            float eyeZ = CameraDistance * _camRotXSin * _camRotYCos + CameraDestination.Z;
 
             double upY = _camRotYCos < 0 ? -1 : 1;
 
@@ -564,7 +565,7 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
             _cameraDestination.Z -= transY * _camRotXSin * _camRotYSin;
             _leftLast = e.Location;
         }
-        private void HandleCameraRotate(MouseEventArgs e)
+        protected void HandleCameraRotate(MouseEventArgs e)
         {
             _cameraRotation.X += (e.X - _rightLast.X) / 10f;
             _cameraRotation.Y += (e.Y - _rightLast.Y) / 10f;
@@ -595,9 +596,9 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
             float dragX = e.X - _leftLast.X;
             float dragY = e.Y - _leftLast.Y;
             Vector3 diff = new Vector3(
-                250 * _camRotXCos * _camRotYCos + CameraDestination.X,
-                250 * _camRotYSin + CameraDestination.Y,
-                250 * _camRotXSin * _camRotYCos + CameraDestination.Z) - oldPos;
+                CameraDistance * _camRotXCos * _camRotYCos + CameraDestination.X,
+                CameraDistance * _camRotYSin + CameraDestination.Y,
+                CameraDistance * _camRotXSin * _camRotYCos + CameraDestination.Z) - oldPos;
             float distance = (diff.X * _camRotXCos + diff.Z * _camRotXSin) * _camRotYCos + diff.Y * _camRotYSin;
 
             dragX *= 2 * (float)Math.Tan(15.0 / 180 * Math.PI) * ((float)c.GlControl.Width / c.GlControl.Height) / c.GlControl.Width * distance;

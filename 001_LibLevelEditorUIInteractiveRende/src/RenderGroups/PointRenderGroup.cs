@@ -133,7 +133,7 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderGroups
     {
         #region Members
         
-        private System.Drawing.Color _pointColor;
+        protected System.Drawing.Color _pointColor;
 
         #endregion
 
