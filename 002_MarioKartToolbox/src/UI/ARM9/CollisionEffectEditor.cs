@@ -32,7 +32,7 @@ namespace MarioKartToolbox.UI.ARM9
         public CollisionEffectEditor(MKDS rom)
         {
             _rom = rom;
-            _sdat = new SDAT((NitroFile)_rom.FSRoot["/data/sound/sound_data.sdat"]);
+            _sdat = new SDAT(~_rom.FSRoot["/data/sound/sound_data.sdat"]);
 
             InitializeComponent();
         }
