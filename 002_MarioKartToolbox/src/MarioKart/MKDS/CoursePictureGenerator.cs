@@ -396,25 +396,6 @@ namespace MarioKartToolbox.MarioKart.MKDS
                 nscrWriter.Write((ushort)val);
                 x2++;
             }
-            y2++;
-            x2 = 0;
-            for (int i = 0; i < 22; i++) // Empty block between
-            {
-                int tileNum = 0;
-                int flipping = 0;
-                int paletteNum = 0;
-                int val = tileNum + flipping + paletteNum;
-                nscrWriter.Write((ushort)val);
-            }
-            for (int i = 0; i < 10; i++)
-            {
-                int tileNum = (x2 + y2 * 10 + 1) & 1023;
-                int flipping = 0;
-                int paletteNum = (blocks[x2, y2].Palette & 0xF) << 12;
-                int val = tileNum + flipping + paletteNum;
-                nscrWriter.Write((ushort)val);
-                x2++;
-            }
             for (int i = 0; i < 416; i++)
             {
                 int tileNum = 0;
