@@ -1,13 +1,20 @@
 /*
  * Builds small synthetic game files for the tests with the project's own writers: a cartridge
  * image from parts (a header with a game code, a main program and its RAM address, a banner title,
- * then the files through NDS.FromFileSystem) and BMG message files.
+ * then the files through NDS.FromFileSystem) and BMG message files; Build() makes the whole sample
+ * image the tests and a person open, and Main writes it to a file.
  */
+using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using LibFoundation.FileSystem;
+using LibNitro.FND;
 using LibNitro.IO;
 using LibNitro.Rom;
+using LibNitroKart.MKDS;
+using LibNitroKart.MKDS.MissionRun;
+using LibNitroKart.MKDS.Rom;
 
 namespace Tests
 {
@@ -62,6 +69,117 @@ namespace Tests
             var bmg = new BMG(stream.ToArray());
             foreach (string message in messages) bmg.Messages.Add(new BMG.BMGMessage(message));
             return bmg.Write();
+        }
+    
+        public const string Title = "SAMPLE KART\nTest Builder";
+
+        public const uint RamAddress = 0x02000000;
+
+        /// <summary>
+        /// Internal course names live in the main program from here on.
+        /// </summary>
+        private const uint NameStrings = 0x02100000;
+
+        /// <summary>
+        /// Bytes that the sequence jump table branches to, one per course.
+        /// </summary>
+        private const uint SequenceIndexBytes = 0x02026000;
+
+        public static string CourseName(int id) => id == 1 ? "sample_course" : $"course_{id:D2}";
+
+        /// <summary>
+        /// Display names are common.bmg messages; course 1's is message 76.
+        /// </summary>
+        public static string CourseDisplayName(int message) => $"Course {message}";
+
+        public static readonly MissionRunList.MissionRunListEntry[] Missions =
+        {
+            new MissionRunList.MissionRunListEntry {MissionId = 1, CourseId = 1, Task = MissionTask.CollectCoins, Name = "mr01"},
+            new MissionRunList.MissionRunListEntry {MissionId = 2, CourseId = 1, Task = MissionTask.BossFight, Name = "mr02"},
+        };
+
+        public static void Main(string[] args) => File.WriteAllBytes(args.Length > 0 ? args[0] : "sample.nds", Build());
+
+        /// <summary>
+        /// A US image (AMCE) with the main program's tables, the mission files and the message
+        /// archives.
+        /// </summary>
+        public static byte[] Build()
+        {
+            var files = new FSMemoryDirectory("/", null);
+            var data = new FSMemoryDirectory("data", files);
+            new FSMemoryDirectory("Scene", data);
+            AddArchive(files, "/data/Scene/Menu.carc", ("mission.mr", MissionList()));
+            AddArchive(files, "/data/Main2D.carc", ("missionTable.mtbl", MissionTableFile()));
+            AddArchive(files, "/data/Main2D_us.carc",
+                ("common.bmg", BuildBmg(Enumerable.Range(0, 83).Select(CourseDisplayName).ToArray())));
+            AddArchive(files, "/data/CharacterKartSelect_us.carc",
+                ("kart_select.bmg", BuildBmg(Enumerable.Range(0, 42).Select(i => $"Kart {i}").ToArray())));
+            AddArchive(files, "/data/Scene/Menu_us.carc",
+                ("mission.bmg", BuildBmg(Enumerable.Range(0, 63).Select(i => $"Mission text {i}").ToArray())));
+            return BuildNds("AMCE", RamAddress, MainProgram(), Title, files);
+        }
+
+        /// <summary>
+        /// Packs the named files into a compressed archive at path, making the folders on the way.
+        /// </summary>
+        public static void AddArchive(FSDirectory root, string path, params (string Path, byte[] Data)[] contents)
+        {
+            var archive = new FSMemoryDirectory("/", null);
+            foreach (var (filePath, bytes) in contents) new FSMemoryFile(filePath.Split('/').Last(), Folder(archive, filePath), bytes);
+            new FSMemoryFile(path.Split('/').Last(), Folder(root, path), LZ77.Compress(NARC.FromFileSystem(archive).Write()));
+        }
+
+        private static FSDirectory Folder(FSDirectory root, string filePath)
+        {
+            FSDirectory folder = root;
+            foreach (string name in filePath.Trim('/').Split('/').Reverse().Skip(1).Reverse())
+                folder = folder.GetEntryByName(name) as FSDirectory ?? new FSMemoryDirectory(name, folder);
+            return folder;
+        }
+
+        private static byte[] MissionList()
+        {
+            var list = new MissionRunList(new byte[4]);
+            list.Entries.AddRange(Missions);
+            return list.Write();
+        }
+
+        /// <summary>
+        /// Seven worlds of nine fields; mission 1 is world 1 field 1, mission 2 world 1's boss.
+        /// </summary>
+        private static byte[] MissionTableFile()
+        {
+            var cells = new byte[7 * 9];
+            cells[0] = 1;
+            cells[8] = 2;
+            return Encoding.ASCII.GetBytes("NKMT").Concat(new byte[] {7, 0, 9, 0}).Concat(cells).ToArray();
+        }
+
+        /// <summary>
+        /// A main program large enough for every table MKDSARM9 reads, filled through its own
+        /// setters so that the US address mapping applies.
+        /// </summary>
+        private static byte[] MainProgram()
+        {
+            var program = new byte[0x16C000];
+            for (int id = 0; id < MKDSARM9.MKDS_NR_COURSES; id++)
+                Encoding.ASCII.GetBytes(CourseName(id) + "\0").CopyTo(program, NameStrings + id * 0x20 - RamAddress);
+            var arm9 = new MKDSARM9(program, RamAddress, MKDSRegion.US);
+            for (int id = 0; id < MKDSARM9.MKDS_NR_COURSES; id++)
+                arm9.SetCourseNameEntry(id, new MKDSARM9.CourseNameEntry {NameAddress = NameStrings + (uint) id * 0x20});
+            program = arm9.Write();
+            for (int id = 0; id < MKDSARM9.MKDS_NR_COURSES; id++)
+            {
+                // Each jump-table word is an ARM branch to a byte holding the course's sequence index.
+                uint entry = 0x0202554C + (uint) id * 4, target = SequenceIndexBytes + (uint) id;
+                IOUtil.WriteU32LE(program, (int) (entry - RamAddress), 0xEA000000 | ((target - entry - 8) >> 2));
+                program[target - RamAddress] = (byte) (id % 53);
+            }
+            arm9 = new MKDSARM9(program, RamAddress, MKDSRegion.US);
+            for (int i = 0; i < 53; i++)
+                arm9.SetSequenceTableEntry(i, new MKDSARM9.SequenceTableEntry {SequenceId = (byte) i, SoundEffectsBankId = 1});
+            return arm9.Write();
         }
     }
 }

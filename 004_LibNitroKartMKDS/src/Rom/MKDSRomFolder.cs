@@ -5,6 +5,7 @@
  * are made. Build writes a cartridge image from the project.
  */
 using LibFoundation.FileSystem;
+using LibNitro.Rom;
 using System;
 using System.IO;
 

@@ -94,6 +94,11 @@ namespace LibNitro.Rom
         /// </summary>
         public string Title => Banner == null ? null : Encoding.Unicode.GetString(Banner, 0x340, 0x100).Split('\0')[0];
 
+        /// <summary>
+        /// An image to be filled from its parts (a project), then given its files by FromFileSystem.
+        /// </summary>
+        public NDS() { }
+
         public NDS(byte[] rom)
         {
             Header = new RomHeader { Data = IOUtil.ReadBytes(rom, 0, 0x200) };
