@@ -3,6 +3,7 @@
  * use (defaults when the file is absent) and written back by SaveConfig.
  */
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using LibNitroKart.MKDS;
@@ -28,8 +29,11 @@ namespace MarioKartToolbox
     {
         public MKDSLanguage DefaultBmgLanguage { get; set; } = MKDSLanguage.English;
 
+        // The converters make the groups expandable in the preferences' property grid; JSON ignores them.
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         public DiscordRichPresenceConfig DiscordRichPresence { get; set; } = new DiscordRichPresenceConfig();
 
+        [TypeConverter(typeof(ExpandableObjectConverter))]
         public CourseEditorConfig CourseEditor { get; set; } = new CourseEditorConfig();
 
         public class DiscordRichPresenceConfig
@@ -43,10 +47,13 @@ namespace MarioKartToolbox
         {
             public bool GuessCollisionValueLittleEndian { get; set; }
 
+            [TypeConverter(typeof(ExpandableObjectConverter))]
             public Show2DConfig Show2D { get; set; } = new Show2DConfig();
 
+            [TypeConverter(typeof(ExpandableObjectConverter))]
             public Show3DConfig Show3D { get; set; } = new Show3DConfig();
 
+            [TypeConverter(typeof(ExpandableObjectConverter))]
             public SectionColorsConfig SectionColors { get; set; } = new SectionColorsConfig();
         }
 
