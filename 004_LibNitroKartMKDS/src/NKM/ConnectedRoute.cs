@@ -76,6 +76,13 @@ namespace LibNitroKart.MKDS.NKM
             // The new route must copy the outgoing links before ClearNext wipes them, so this
             // order matters.
             Next.CopyTo(newRoute.Next, 0);
+            // The successors now follow the new route, so their links back move to it too.
+            foreach (var next in newRoute.Next)
+            {
+                if (next == null) continue;
+                for (int k = 0; k < next.Prev.Length; k++)
+                    if (next.Prev[k] == this) next.Prev[k] = newRoute;
+            }
 
             ClearNext();
             AddNext(newRoute);
