@@ -7,6 +7,16 @@ namespace LibNitroKart.MKDS.CharacterKart
             return $"character/{MKDSConst.CharacterDefinitions[charId]}/{MKDSConst.PlayerModelDefinitions[charId]}";
         }
 
+        /// <summary>
+        /// The computer-driven character's model, named like the player model with the "E_"
+        /// (enemy) prefix in place of "P_", such as character/mario/E_MR. The prefix follows the
+        /// player path's pattern and was not checked against a game image.
+        /// </summary>
+        public static string GetCpuCharacterPath(int charId)
+        {
+            return $"character/{MKDSConst.CharacterDefinitions[charId]}/E_{MKDSConst.PlayerModelDefinitions[charId].Substring(2)}";
+        }
+
         public static string GetKartPath(int kartId)
         {
             // Three karts per character; e.g. kart 7 belongs to character 2.
