@@ -17,7 +17,7 @@ using LibEndianBinaryIO;
 using LibFoundation.ComponentModel;
 using LibLevelEditor.UI;
 using LibLevelEditor.UI.CustomUITypeEditor;
-using LibNitroKart.MKDS.NKM.Obji;
+using static LibNitroKart.MKDS.NKM.Obji;
 
 namespace LibNitroKart.MKDS.ObjectDatabase
 {

@@ -8,9 +8,9 @@
  */
 using System;
 using LibFoundation.Math;
-using MarioKartToolbox.MarioKart.MKDS.NKM;
-using MarioKartToolbox.MarioKart.MKDS.NKM.Came;
-using MarioKartToolbox.MarioKart.MKDS.NKM.Poit;
+using LibNitroKart.MKDS.NKM;
+using static LibNitroKart.MKDS.NKM.Came;
+using static LibNitroKart.MKDS.NKM.Poit;
 
 namespace MarioKartToolbox.MarioKart.MKDS
 {

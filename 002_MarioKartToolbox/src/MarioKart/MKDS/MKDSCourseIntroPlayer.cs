@@ -3,7 +3,7 @@ using LibLevelEditor.UI.InteractiveRenderControl.RenderEntities;
 using LibLevelEditor.Utils;
 using LibNitroKart.MKDS;
 using LibNitroKart.MKDS.NKM;
-using LibNitroKart.MKDS.NKM.Came;
+using static LibNitroKart.MKDS.NKM.Came;
 using MarioKartToolbox.UI.InteractiveRenderControl.RenderEntities;
 
 using static LibLevelEditor.Utils.Win32Util;

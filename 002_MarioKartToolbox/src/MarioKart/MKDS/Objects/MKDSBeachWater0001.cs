@@ -3,7 +3,7 @@ using LibFoundation.Math;
 using LibLevelEditor.OpenGl;
 using LibNitro.G3D;
 using LibNitro.G3D.BinRes;
-using LibNitroKart.MKDS.NKM.Obji;
+using static LibNitroKart.MKDS.NKM.Obji;
 using Tao.OpenGl;
 
 namespace MarioKartToolbox.MarioKart.MKDS.Objects

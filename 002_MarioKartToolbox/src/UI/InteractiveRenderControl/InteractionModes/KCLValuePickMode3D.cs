@@ -5,7 +5,7 @@ using LibLevelEditor.UI.InteractiveRenderControl;
 using LibLevelEditor.UI.InteractiveRenderControl.InteractionModes;
 using LibLevelEditor.UI.InteractiveRenderControl.RenderEntities;
 using LibNitroKart.MKDS;
-using LibNitroKart.MKDS.KCLBinding;
+using static LibNitroKart.MKDS.KCLBinding;
 
 namespace MarioKartToolbox.UI.InteractiveRenderControl.InteractionModes {
 	using InteractiveRenderControl = LibLevelEditor.UI.InteractiveRenderControl.InteractiveRenderControl;
