@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using LibFoundation.FileSystem;
@@ -32,6 +33,8 @@ using MarioKartToolbox.UI.MissionRun;
 
 namespace MarioKartToolbox.UI.Main
 {
+    using InteractiveRenderControl = LibLevelEditor.UI.InteractiveRenderControl.InteractiveRenderControl;
+
     /// <summary>
     /// Form that owns the loaded ROM and sends the user's actions to the list views, the file tree
     /// and the editor dialogs.
@@ -484,8 +487,8 @@ namespace MarioKartToolbox.UI.Main
                             // double-click does not add the archive's contents twice.
                             if (e.Node.Nodes.Count == 0)
                             {
-                                foreach (var archivetreenode in _mkds.GetArchiveContents(view.Path).GetTreeNodes(true)
-                                    .Nodes)
+                                foreach (TreeNode archivetreenode in _mkds.GetArchiveContents(view.Path).GetTreeNodes(true)
+                                    .Nodes.Cast<TreeNode>().ToArray())
                                     e.Node.Nodes.Add(archivetreenode);
 
                                 e.Node.Expand();
