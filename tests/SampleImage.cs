@@ -1,8 +1,8 @@
 /*
  * Builds small synthetic game files for the tests with the project's own writers: a cartridge
  * image from parts (a header with a game code, a main program and its RAM address, a banner title,
- * then the files through NDS.FromFileSystem) and BMG message files; Build() makes the whole sample
- * image the tests and a person open, and Main writes it to a file.
+ * then the files through NDS.FromFileSystem), BMG message files and sound archives; Build() makes
+ * the whole sample image the tests and a person open, and Main writes it to a file.
  */
 using System;
 using System.IO;
@@ -70,7 +70,45 @@ namespace Tests
             foreach (string message in messages) bmg.Messages.Add(new BMG.BMGMessage(message));
             return bmg.Write();
         }
-    
+
+        /// <summary>
+        /// A sound archive's SYMB or INFO block whose sequence list holds these records (null:
+        /// empty record).
+        /// </summary>
+        public static byte[] SdatBlock(string magic, params byte[][] records)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(Encoding.ASCII.GetBytes(magic));
+            writer.Write(0);
+            writer.Write(0x40);
+            writer.Write(new byte[7 * 4 + 24]);
+            writer.Write(records.Length);
+            int at = 0x44 + records.Length * 4;
+            foreach (byte[] record in records)
+            {
+                writer.Write(record == null ? 0 : at);
+                at += record?.Length ?? 0;
+            }
+            foreach (byte[] record in records.Where(r => r != null))
+                writer.Write(record);
+            byte[] block = stream.ToArray();
+            BitConverter.GetBytes(block.Length).CopyTo(block, 4);
+            return block;
+        }
+
+        /// <summary>
+        /// A sound archive of the two blocks; symb may be null.
+        /// </summary>
+        public static byte[] BuildSdat(byte[] symb, byte[] info)
+        {
+            var header = new byte[0x40];
+            Encoding.ASCII.GetBytes("SDAT").CopyTo(header, 0);
+            BitConverter.GetBytes(symb == null ? 0 : 0x40).CopyTo(header, 0x10);
+            BitConverter.GetBytes(0x40 + (symb?.Length ?? 0)).CopyTo(header, 0x18);
+            return header.Concat(symb ?? new byte[0]).Concat(info).ToArray();
+        }
+
         public const string Title = "SAMPLE KART\nTest Builder";
 
         public const uint RamAddress = 0x02000000;
@@ -109,6 +147,9 @@ namespace Tests
             var files = new FSMemoryDirectory("/", null);
             var data = new FSMemoryDirectory("data", files);
             new FSMemoryDirectory("Scene", data);
+            new FSMemoryFile("sound_data.sdat", new FSMemoryDirectory("sound", data), BuildSdat(
+                SdatBlock("SYMB", Encoding.ASCII.GetBytes("SEQ_TITLE\0"), null, Encoding.ASCII.GetBytes("SEQ_COURSE\0")),
+                SdatBlock("INFO", new byte[12], null, new byte[12])));
             AddArchive(files, "/data/Scene/Menu.carc", ("mission.mr", MissionList()));
             AddArchive(files, "/data/Main2D.carc", ("missionTable.mtbl", MissionTableFile()));
             AddArchive(files, "/data/Main2D_us.carc",
@@ -179,7 +220,19 @@ namespace Tests
             arm9 = new MKDSARM9(program, RamAddress, MKDSRegion.US);
             for (int i = 0; i < 53; i++)
                 arm9.SetSequenceTableEntry(i, new MKDSARM9.SequenceTableEntry {SequenceId = (byte) i, SoundEffectsBankId = 1});
-            return arm9.Write();
+            foreach (KCLCollisionType type in MKDSConst.KCLCollisionTypes.Take(0x17))
+                foreach (KCLCollisionType.KCLEffect variant in type.BasicEffects)
+                    arm9.SetSoundEffectArchiveIdFromCollisionType(type.Type, variant.Type, (ushort) variant.Type);
+            program = arm9.Write();
+            // Collision sound effects 0 to 31 (MKDSARM9's tables, unshifted in US there): road id
+            // i plays sequence i * 4 + state, wall id i plays sequence i.
+            for (int id = 0; id < 0x20; id++)
+            {
+                for (int state = 0; state < 4; state++)
+                    IOUtil.WriteU32LE(program, 0x02153600 - (int) RamAddress + id * 16 + state * 4, (uint) (id * 4 + state));
+                IOUtil.WriteU32LE(program, 0x02153800 - (int) RamAddress + id * 4, (uint) id);
+            }
+            return program;
         }
     }
 }

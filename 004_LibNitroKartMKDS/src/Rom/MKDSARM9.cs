@@ -4,8 +4,9 @@
  * passed through the AddressTransformer built in Initialize. The entry offset (index times entry
  * size) is then added, so one set of constants serves both supported regions. Course music takes
  * two steps: a per-course jump table gives an index, and that index selects a four-byte sequence
- * entry. Object names come from scanning code words for pointers, and Write returns the edited
- * program bytes.
+ * entry. Object names come from scanning code words for pointers. The collision sound-effect
+ * tables give each collision type variant an id, and each id its road or wall sequence. Write
+ * returns the edited program bytes.
  */
 using System;
 
@@ -29,6 +30,22 @@ namespace LibNitroKart.MKDS.Rom
         private const int MKDS_ADDRESS_COURSE_MAP_GLOBAL_COORD_TABLE_EU = 0x021685A4;
         private const int MKDS_ADDRESS_COURSE_MAP_LOCAL_COORD_TABLE_EU = 0x0216875C;
         private const int MKDS_ADDRESS_OBJECT_TABLE_EU = 0x0216B288;
+
+        /// <summary>
+        /// Collision sound-effect tables; their addresses and layouts were not checked against a
+        /// game image. They are read from the names alone and placed in the gap after the
+        /// sequence table. The id table holds a 16-bit sound-effect id for each collision type
+        /// up to 0x16 and each of its 8 variants (the variant being bits 5 to 7 of a KCL value),
+        /// at (type * 8 + variant) * 2. The road table holds four 32-bit sequence indices per id,
+        /// one per driving state (driving, drifting, landing, spin turn), at id * 16 + state * 4.
+        /// The wall table holds one 32-bit sequence index per id, at id * 4. Each of the two
+        /// holds MKDS_NR_COLLISION_SOUND_EFFECTS ids.
+        /// </summary>
+        private const int MKDS_ADDRESS_COLLISION_SOUND_EFFECT_ID_TABLE_EU = 0x02153400;
+        private const int MKDS_ADDRESS_ROAD_COLLISION_SOUND_EFFECT_TABLE_EU = 0x02153600;
+        private const int MKDS_ADDRESS_WALL_COLLISION_SOUND_EFFECT_TABLE_EU = 0x02153800;
+        private const int MKDS_NR_COLLISION_TYPES_WITH_SOUND_EFFECT = 0x17;
+        private const int MKDS_NR_COLLISION_SOUND_EFFECTS = 0x20;
 
 
         private readonly LibNitro.Rom.ARM9 _arm9;
@@ -559,6 +576,57 @@ namespace LibNitroKart.MKDS.Rom
             _arm9.WriteS16LE(address + 2, coords.MinY);
             _arm9.WriteS16LE(address + 4, coords.MaxX);
             _arm9.WriteS16LE(address + 6, coords.MaxY);
+        }
+        #endregion
+
+        #region COLLISION SOUND EFFECTS
+        private uint GetCollisionSoundEffectIdAddress(int kclType, int variant)
+        {
+            if (kclType < 0 || kclType >= MKDS_NR_COLLISION_TYPES_WITH_SOUND_EFFECT || variant < 0 || variant >= 8)
+                throw new IndexOutOfRangeException();
+
+            uint address = (uint)_addressTransformer.TransformAddress(MKDS_ADDRESS_COLLISION_SOUND_EFFECT_ID_TABLE_EU);
+            return address + (uint)((kclType * 8 + variant) * 2);
+        }
+
+        /// <summary>
+        /// The sound-effect id of one collision type variant: an index into the road or the wall
+        /// table, depending on the type.
+        /// </summary>
+        public ushort GetSoundEffectArchiveIdFromCollisionType(int kclType, int variant)
+        {
+            return _arm9.ReadU16LE(GetCollisionSoundEffectIdAddress(kclType, variant));
+        }
+
+        public void SetSoundEffectArchiveIdFromCollisionType(int kclType, int variant, ushort id)
+        {
+            _arm9.WriteU16LE(GetCollisionSoundEffectIdAddress(kclType, variant), id);
+        }
+
+        /// <summary>
+        /// The sequence index, in the sound effects' sequence archive, that a road id plays in a
+        /// driving state (0 driving, 1 drifting, 2 landing, 3 spin turn).
+        /// </summary>
+        public int GetRoadCollisionSoundEffectSequenceById(ushort id, uint drivingState)
+        {
+            if (id >= MKDS_NR_COLLISION_SOUND_EFFECTS || drivingState >= 4)
+                throw new IndexOutOfRangeException();
+
+            uint address = (uint)_addressTransformer.TransformAddress(MKDS_ADDRESS_ROAD_COLLISION_SOUND_EFFECT_TABLE_EU);
+            address += (uint)(id * 16 + drivingState * 4);
+
+            return (int)_arm9.ReadU32LE(address);
+        }
+
+        public int GetWallCollisionSoundEffectSequenceById(ushort id)
+        {
+            if (id >= MKDS_NR_COLLISION_SOUND_EFFECTS)
+                throw new IndexOutOfRangeException();
+
+            uint address = (uint)_addressTransformer.TransformAddress(MKDS_ADDRESS_WALL_COLLISION_SOUND_EFFECT_TABLE_EU);
+            address += (uint)(id * 4);
+
+            return (int)_arm9.ReadU32LE(address);
         }
         #endregion
 
