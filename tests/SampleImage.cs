@@ -13,6 +13,7 @@ using LibNitro.FND;
 using LibNitro.IO;
 using LibNitro.Rom;
 using LibNitroKart.MKDS;
+using LibNitroKart.MKDS.CharacterKart;
 using LibNitroKart.MKDS.MissionRun;
 using LibNitroKart.MKDS.Rom;
 
@@ -117,16 +118,41 @@ namespace Tests
                 ("kart_select.bmg", BuildBmg(Enumerable.Range(0, 42).Select(i => $"Kart {i}").ToArray())));
             AddArchive(files, "/data/Scene/Menu_us.carc",
                 ("mission.bmg", BuildBmg(Enumerable.Range(0, 63).Select(i => $"Mission text {i}").ToArray())));
+            AddKartArchives(files);
             return BuildNds("AMCE", RamAddress, MainProgram(), Title, files);
         }
 
         /// <summary>
-        /// Packs the named files into a compressed archive at path, making the folders on the way.
+        /// The kart archives with zeroed kart files of the sizes their classes read (no models) and
+        /// an empty tire model folder.
+        /// </summary>
+        private static void AddKartArchives(FSDirectory files)
+        {
+            const int offsetRecord = 16 + 4 + 4 * 12 + 13 * 12; // tire name, front size, 4 tires, 13 seats
+            AddArchive(files, CharacterKartLocator.KartModelMenuArchive,
+                (CharacterKartLocator.KartOffsetDataFile.Name, new KartOffsetData(new byte[37 * offsetRecord]).Write()),
+                (CharacterKartLocator.KartMenuParamFile.Name, new byte[37 * 12]),
+                (CharacterKartLocator.CharMenuParamFile.Name, new byte[13 * 2]),
+                (CharacterKartLocator.KartAppearFile.Name, Encoding.ASCII.GetBytes("NKKT").Concat(new byte[] {2, 3, 0, 1, 0, 1, 1, 0}).ToArray()),
+                ("kart/tire/", null));
+            AddArchive(files, CharacterKartLocator.KartModelMainAArchive,
+                (CharacterKartLocator.KartPhysicalParamFile.Name, new byte[37 * 0x98]),
+                (CharacterKartLocator.CharPhysicalParamFile.Name, new byte[13 * 8]));
+            AddArchive(files, CharacterKartLocator.KartModelMainBArchive);
+        }
+
+        /// <summary>
+        /// Packs the named files into a compressed archive at path, making the folders on the way; a
+        /// path ending in / with no bytes makes an empty folder.
         /// </summary>
         public static void AddArchive(FSDirectory root, string path, params (string Path, byte[] Data)[] contents)
         {
             var archive = new FSMemoryDirectory("/", null);
-            foreach (var (filePath, bytes) in contents) new FSMemoryFile(filePath.Split('/').Last(), Folder(archive, filePath), bytes);
+            foreach (var (filePath, bytes) in contents)
+            {
+                if (bytes == null) Folder(archive, filePath + "-");
+                else new FSMemoryFile(filePath.Split('/').Last(), Folder(archive, filePath), bytes);
+            }
             new FSMemoryFile(path.Split('/').Last(), Folder(root, path), LZ77.Compress(NARC.FromFileSystem(archive).Write()));
         }
 

@@ -2,6 +2,25 @@ namespace LibNitroKart.MKDS.CharacterKart
 {
     public class CharacterKartLocator
     {
+        public const string KartModelMenuArchive = "/data/KartModelMenu.carc";
+        public const string KartModelMainAArchive = "/data/KartModelMainA.carc";
+        public const string KartModelMainBArchive = "/data/KartModelMainB.carc";
+
+        /// <summary>
+        /// The kart files the character kart editor reads, as (archive, name inside it). Only
+        /// kartAIparam.bin in KartModelMainA.carc is named by the code (the course loader); these
+        /// names follow it: each class's name with a lower-case first letter. The menu's files go in
+        /// the menu archive, the offsets beside the tire models there that they name, and the race's
+        /// physical parameters beside kartAIparam.bin. Not checked against a game image.
+        /// </summary>
+        public static readonly (string Archive, string Name)
+            KartOffsetDataFile = (KartModelMenuArchive, "kartOffsetData.bin"),
+            KartMenuParamFile = (KartModelMenuArchive, "kartMenuParam.bin"),
+            CharMenuParamFile = (KartModelMenuArchive, "charMenuParam.bin"),
+            KartAppearFile = (KartModelMenuArchive, "kartAppear.bin"),
+            KartPhysicalParamFile = (KartModelMainAArchive, "kartPhysicalParam.bin"),
+            CharPhysicalParamFile = (KartModelMainAArchive, "charPhysicalParam.bin");
+
         public static string GetPlayerCharacterPath(int charId)
         {
             return $"character/{MKDSConst.CharacterDefinitions[charId]}/{MKDSConst.PlayerModelDefinitions[charId]}";
