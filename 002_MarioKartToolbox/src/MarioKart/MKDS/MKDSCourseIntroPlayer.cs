@@ -138,7 +138,7 @@ namespace MarioKartToolbox.MarioKart.MKDS
             CameEntry previous = null;
             foreach (CameEntry c in _nkm.Camera.Entries)
             {
-                if (c.NextCamera > 0 && c.NextCamera < _nkm.Camera.Entries.Count)
+                if (c.NextCamera >= 0 && c.NextCamera < _nkm.Camera.Entries.Count)
                 {
                     if (_nkm.Camera[c.NextCamera] == _camera.Came)
                     {

@@ -85,7 +85,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderEntities {
 			Gl.glClearStencil(0);
 			Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT | Gl.GL_STENCIL_BUFFER_BIT);
 			if (!picking) {
-				Gl.glDepthMask(0);
+				Gl.glDepthMask(false);
 				Gl.glMatrixMode(Gl.GL_PROJECTION);
 				Gl.glPushMatrix();
 				Gl.glLoadIdentity();
@@ -101,7 +101,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderEntities {
 				Gl.glPopMatrix();
 				Gl.glMatrixMode(Gl.GL_MODELVIEW);
 				Gl.glPopMatrix();
-				Gl.glDepthMask(1);
+				Gl.glDepthMask(true);
 			}
 
 			Glu.gluLookAt(CameraPosition.X, CameraPosition.Y, CameraPosition.Z, CameraDestination.X,

@@ -1,11 +1,10 @@
 using LibLevelEditor.UI.InteractiveRenderControl;
-using LibNitro.Hardware.DS3D;
+using static LibNitro.Hardware.DS3D;
 using LibNitroKart.MKDS;
 using System.Collections.Generic;
 using Tao.OpenGl;
 using LibLevelEditor.UI.InteractiveRenderControl.RenderGroups;
 using LibNitro.G3D;
-using LibNitroKart.MKDS.Course;
 using LibFoundation.Math;
 
 namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups {

@@ -4,7 +4,6 @@ using LibLevelEditor.UI.InteractiveRenderControl.RenderGroups;
 using LibLevelEditor.Utils;
 using LibNitro.G3D;
 using LibNitroKart.MKDS;
-using LibNitroKart.MKDS.Course;
 using LibNitroKart.MKDS.NKM;
 using System.Collections.Generic;
 using System.Drawing;
