@@ -77,6 +77,12 @@ namespace LibNitroKart.MKDS.Course
         public KartAIparam.CourseEntry AIParameters { get; set; }
         public TimeSpan? StaffGhostTime { get; set; }
 
+        /// <summary>
+        /// The 50cc, 100cc and 150cc rank times, in that order; never null, zero when the image has
+        /// none.
+        /// </summary>
+        public TimeSpan[] RankTimes { get; } = new TimeSpan[3];
+
         public virtual byte[] GetRomFileDataByPath(string path)
         {
             return null;
@@ -116,6 +122,24 @@ namespace LibNitroKart.MKDS.Course
     {
         private readonly Rom.MKDS _rom;
         private readonly string _internalName;
+
+        /// <summary>
+        /// Rank times: u32 milliseconds, three a course (50cc, 100cc, 150cc) from course id 1 on,
+        /// beside and like staff_ghost_time.bin. The plainest reading of the settings screen's rank
+        /// time tab; the file name and layout were not checked against a game image.
+        /// </summary>
+        private const string RankTimesPath = "/data/Ghost/rank_time.bin";
+
+        private int RankTimeOffset(int speedClass) => ((Id - 1) * 3 + speedClass) * 4;
+
+        /// <summary>
+        /// The rank times file, or null when the image has none for this course.
+        /// </summary>
+        private byte[] ReadRankTimes()
+        {
+            byte[] data = ~_rom.FSRoot[RankTimesPath];
+            return Id > 0 && data?.Length >= RankTimeOffset(3) ? data : null;
+        }
 
         public MKDSRomCourse(Rom.MKDS rom, int id)
         {
@@ -204,6 +228,12 @@ namespace LibNitroKart.MKDS.Course
             catch (Exception)
             {
             }
+
+            byte[] rankTimes = ReadRankTimes();
+            for (int i = 0; rankTimes != null && i < RankTimes.Length; i++)
+            {
+                RankTimes[i] = TimeSpan.FromMilliseconds(IOUtil.ReadU32LE(rankTimes, RankTimeOffset(i)));
+            }
         }
 
         public override void Save()
@@ -272,6 +302,17 @@ namespace LibNitroKart.MKDS.Course
                     staffTime.TrackTimes[Id - 1] = val;
                     _rom.FSRoot["/data/Ghost/staff_ghost_time.bin"] ^= staffTime.Write();
                 }
+            }
+
+            // Rank times are written back only where the image has the file.
+            byte[] rankTimes = ReadRankTimes();
+            if (rankTimes != null)
+            {
+                for (int i = 0; i < RankTimes.Length; i++)
+                {
+                    IOUtil.WriteU32LE(rankTimes, RankTimeOffset(i), (uint) RankTimes[i].TotalMilliseconds);
+                }
+                _rom.FSRoot[RankTimesPath] ^= rankTimes;
             }
 
             // All edits above go to the image only through this final save.
