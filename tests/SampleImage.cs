@@ -5,15 +5,22 @@
  * image the tests and a person open, and Main writes it to a file.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using LibEndianBinaryIO;
 using LibFoundation.FileSystem;
+using LibFoundation.Math;
+using LibLevelEditor.IO;
 using LibNitro.FND;
+using LibNitro.G2D;
+using LibNitro.Hardware;
 using LibNitro.IO;
 using LibNitro.Rom;
 using LibNitroKart.MKDS;
 using LibNitroKart.MKDS.MissionRun;
+using LibNitroKart.MKDS.NKM;
 using LibNitroKart.MKDS.Rom;
 
 namespace Tests
@@ -101,8 +108,15 @@ namespace Tests
         public static void Main(string[] args) => File.WriteAllBytes(args.Length > 0 ? args[0] : "sample.nds", Build());
 
         /// <summary>
-        /// A US image (AMCE) with the main program's tables, the mission files and the message
-        /// archives.
+        /// Course 1's staff ghost time, and its 50cc, 100cc and 150cc rank times, in milliseconds.
+        /// </summary>
+        public const uint StaffGhostMilliseconds = 83456;
+        public static readonly uint[] RankMilliseconds = {100000, 90000, 80000};
+
+        /// <summary>
+        /// A US image (AMCE) with the main program's tables, the mission files, the message
+        /// archives, and course 1 with its map, mission maps, collision, map and cup pictures, AI
+        /// parameters, staff ghost and rank times.
         /// </summary>
         public static byte[] Build()
         {
@@ -117,6 +131,16 @@ namespace Tests
                 ("kart_select.bmg", BuildBmg(Enumerable.Range(0, 42).Select(i => $"Kart {i}").ToArray())));
             AddArchive(files, "/data/Scene/Menu_us.carc",
                 ("mission.bmg", BuildBmg(Enumerable.Range(0, 63).Select(i => $"Mission text {i}").ToArray())));
+            byte[] map = CourseMap().Write();
+            AddArchive(files, $"/data/Course/{CourseName(1)}.carc", Missions.Select(m => ($"MissionRun/{m.Name}_tool.nkm", map))
+                .Append(("course_map.nkm", map)).Append(("course_collision.kcl", Road(EmptyCollision(), 0).Write())).ToArray());
+            AddArchive(files, $"/data/Course/{CourseName(1)}Tex.carc",
+                Picture("Map2D/global", "Map2D/global1.NSCR").Concat(Picture("Map2D/local", "Map2D/local2.NSCR")).ToArray());
+            // The main program's picture table gives course 1 picture 0, nitro01.
+            AddFiles(files, Picture("data/CupPicture/select_cup_nitro01_m_b", "data/CupPicture/select_cup_nitro01_m_picture.NSCR"));
+            AddArchive(files, "/data/KartModelMainA.carc", ("kartAIparam.bin", new byte[5760]));
+            AddFiles(files, ("data/Ghost/staff_ghost_time.bin", Words(StaffGhostMilliseconds, 0)),
+                ("data/Ghost/rank_time.bin", Words(RankMilliseconds.Concat(new uint[3]).ToArray())));
             return BuildNds("AMCE", RamAddress, MainProgram(), Title, files);
         }
 
@@ -126,8 +150,110 @@ namespace Tests
         public static void AddArchive(FSDirectory root, string path, params (string Path, byte[] Data)[] contents)
         {
             var archive = new FSMemoryDirectory("/", null);
-            foreach (var (filePath, bytes) in contents) new FSMemoryFile(filePath.Split('/').Last(), Folder(archive, filePath), bytes);
-            new FSMemoryFile(path.Split('/').Last(), Folder(root, path), LZ77.Compress(NARC.FromFileSystem(archive).Write()));
+            AddFiles(archive, contents);
+            AddFiles(root, (path, LZ77.Compress(NARC.FromFileSystem(archive).Write())));
+        }
+
+        public static void AddFiles(FSDirectory root, params (string Path, byte[] Data)[] contents)
+        {
+            foreach (var (filePath, bytes) in contents) new FSMemoryFile(filePath.Split('/').Last(), Folder(root, filePath), bytes);
+        }
+
+        private static byte[] Words(params uint[] words) => words.SelectMany(BitConverter.GetBytes).ToArray();
+
+        /// <summary>
+        /// A 256x192 picture's palette (name.NCLR), characters (name.NCGR: a blank and a filled
+        /// tile) and screen, whose first entry shows the filled tile.
+        /// </summary>
+        private static (string, byte[])[] Picture(string name, string screen)
+        {
+            byte[] tiles = Enumerable.Repeat((byte) 0x11, 64).ToArray(), entries = new byte[32 * 24 * 2];
+            Array.Clear(tiles, 0, 32);
+            entries[0] = 1;
+            return new[]
+            {
+                (name + ".NCLR", new NCLR(new ushort[] {0, 0x7FFF}).Write()),
+                (name + ".NCGR", new NCGR(tiles, 8, 16, Textures.ImageFormat.Palette16).Write()),
+                (screen, new NSCR(entries, 256, 192, NSCR.SCRN.ScreenColorMode.COLORS_16x16, NSCR.SCRN.ScreenType.Text).Write())
+            };
+        }
+
+        /// <summary>
+        /// A course map with no sections (version 37), to which callers add theirs.
+        /// </summary>
+        public static NKMD EmptyMap() => new NKMD(new byte[] {0x4E, 0x4B, 0x4D, 0x44, 37, 0, 8, 0});
+
+        /// <summary>
+        /// A course map with one entry in every section (the EPOI and EPAT ones made from IPOI and
+        /// IPAT).
+        /// </summary>
+        public static NKMD CourseMap()
+        {
+            NKMD map = EmptyMap();
+            var position = new Vector3(-1200.5f, 30, 4000.25f);
+            map.ObjectInformation = new Obji();
+            map.ObjectInformation.Entries.Add(new Obji.ObjiEntry {Position = position, ObjectID = 0x65, Args = new ushort[] {1, 2, 3, 4, 5, 6, 7, 8}});
+            map.Path = new global::LibNitroKart.MKDS.NKM.Path();
+            map.Path.Entries.Add(new global::LibNitroKart.MKDS.NKM.Path.PathEntry {Loop = true, NrPoit = 1});
+            map.Point = new Poit();
+            map.Point.Entries.Add(new Poit.PoitEntry {Position = position, Duration = 5});
+            map.Stage = new Stag {NrLaps = 3, FogEnabled = true, FogColor = System.Drawing.Color.FromArgb(255, 0, 8)};
+            map.KartPointStart = new Ktps();
+            map.KartPointStart.Entries.Add(new Ktps.KtpsEntry {Position = position, Rotation = new Vector3(0, 90, 0)});
+            map.KartPointJugem = new Ktpj();
+            map.KartPointJugem.Entries.Add(new Ktpj.KtpjEntry {Position = position, EnemyPointID = 1, Index = 2});
+            map.KartPointSecond = new Ktp2();
+            map.KartPointSecond.Entries.Add(new Ktp2.Ktp2Entry {Index = 1});
+            map.KartPointCannon = new Ktpc();
+            map.KartPointCannon.Entries.Add(new Ktpc.KtpcEntry {Index = 2});
+            map.KartPointMission = new Ktpm();
+            map.KartPointMission.Entries.Add(new Ktpm.KtpmEntry {Index = 3});
+            map.CheckPoint = new Cpoi();
+            map.CheckPoint.Entries.Add(new Cpoi.CpoiEntry {Point1 = new Vector2(1, 2), Point2 = new Vector2(3, 4), KeyPointID = 0});
+            map.CheckPointPath = new Cpat();
+            map.CheckPointPath.Entries.Add(new Cpat.CpatEntry {Length = 1, GoesTo = new sbyte[] {0, -1, -1}});
+            map.ItemPoint = new Ipoi();
+            map.ItemPoint.Entries.Add(new Ipoi.IpoiEntry {Position = position, PointSize = 2.5f});
+            map.ItemPath = new Ipat();
+            map.ItemPath.Entries.Add(new IpatEpatEntry {Length = 1, GoesTo = new byte[] {0, 255, 255}});
+            map.EnemyPoint = map.ItemPoint.ToEpoi();
+            map.EnemyPath = map.ItemPath.ToEpat();
+            map.MiniGameEnemyPoint = new Mepo();
+            map.MiniGameEnemyPoint.Entries.Add(new Mepo.MepoEntry {Position = position});
+            map.MiniGameEnemyPath = new Mepa();
+            map.MiniGameEnemyPath.Entries.Add(new Mepa.MepaEntry {Length = 1});
+            map.Area = new Area();
+            map.Area.Entries.Add(new Area.AreaEntry {Position = position, Shape = AreaShapeType.Cylinder});
+            map.Camera = new Came();
+            map.Camera.Entries.Add(new Came.CameEntry {Position = position, FieldOfViewBeginSine = 0.5f, Type = Came.CameraType.DemoCamera});
+            return map;
+        }
+
+        /// <summary>
+        /// A collision file with no planes: every block starts right after the header; thickness
+        /// 30, sphere radius 25.
+        /// </summary>
+        public static KCL EmptyCollision()
+        {
+            var stream = new MemoryStream();
+            var ew = new EndianBinaryWriterEx(stream);
+            ew.Write(new uint[] {0x3C, 0x3C, 0x2C, 0x3C}, 0, 4);
+            ew.WriteFx32(30);
+            stream.Position = 0x38;
+            ew.WriteFx32(25);
+            return new KCL(stream.ToArray());
+        }
+
+        /// <summary>
+        /// Replaces the collision, as the collision dialog does, with a road 1000 units square at
+        /// the height, made from an OBJ model.
+        /// </summary>
+        public static KCL Road(KCL kcl, float height)
+        {
+            kcl.FromOBJ(new OBJ(Encoding.ASCII.GetBytes(FormattableString.Invariant(
+                    $"v -500 {height} -500\nv -500 {height} 500\nv 500 {height} 500\nv 500 {height} -500\nusemtl road\nf 1 2 3 4\n"))),
+                new Dictionary<string, KCLBinding> {["road"] = new KCLBinding {MaterialName = "road", Collide = true}});
+            return kcl;
         }
 
         private static FSDirectory Folder(FSDirectory root, string filePath)
@@ -168,6 +294,8 @@ namespace Tests
             var arm9 = new MKDSARM9(program, RamAddress, MKDSRegion.US);
             for (int id = 0; id < MKDSARM9.MKDS_NR_COURSES; id++)
                 arm9.SetCourseNameEntry(id, new MKDSARM9.CourseNameEntry {NameAddress = NameStrings + (uint) id * 0x20});
+            arm9.SetGlobalMapCoords(1, new MKDSARM9.SubMapCoords {MinX = -500, MinY = -500, MaxX = 500, MaxY = 500});
+            arm9.SetLocalMapCoords(1, new MKDSARM9.SubMapCoords {MinX = -250, MinY = -250, MaxX = 250, MaxY = 250});
             program = arm9.Write();
             for (int id = 0; id < MKDSARM9.MKDS_NR_COURSES; id++)
             {
@@ -176,6 +304,8 @@ namespace Tests
                 IOUtil.WriteU32LE(program, (int) (entry - RamAddress), 0xEA000000 | ((target - entry - 8) >> 2));
                 program[target - RamAddress] = (byte) (id % 53);
             }
+            // The course picture table's first word (EU and US alike) names course 1.
+            IOUtil.WriteU32LE(program, 0x0215CF8C - (int) RamAddress, 1);
             arm9 = new MKDSARM9(program, RamAddress, MKDSRegion.US);
             for (int i = 0; i < 53; i++)
                 arm9.SetSequenceTableEntry(i, new MKDSARM9.SequenceTableEntry {SequenceId = (byte) i, SoundEffectsBankId = 1});

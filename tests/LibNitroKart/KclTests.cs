@@ -3,9 +3,7 @@
  * and the collision value carried in material names.
  */
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
-using LibEndianBinaryIO;
 using LibFoundation.Math;
 using LibLevelEditor.IO;
 using LibNitroKart.MKDS;
@@ -15,21 +13,6 @@ namespace Tests.LibNitroKart
 {
     public class KclTests
     {
-        /// <summary>
-        /// A collision file with no planes: every block starts right after the header; thickness
-        /// 30, sphere radius 25.
-        /// </summary>
-        private static KCL EmptyCollision()
-        {
-            var stream = new MemoryStream();
-            var ew = new EndianBinaryWriterEx(stream);
-            ew.Write(new uint[] {0x3C, 0x3C, 0x2C, 0x3C}, 0, 4);
-            ew.WriteFx32(30);
-            stream.Position = 0x38;
-            ew.WriteFx32(25);
-            return new KCL(stream.ToArray());
-        }
-
         [Fact]
         public void CollisionFromObjAnswersRaysAndGroundHeight()
         {
@@ -43,7 +26,7 @@ namespace Tests.LibNitroKart
                 ["road"] = new KCLBinding {MaterialName = "road", Collide = true, Value = KCLBinding.KCLValue.FromUInt16(0x0321)},
                 ["ceiling"] = new KCLBinding {MaterialName = "ceiling", Collide = false}
             };
-            KCL kcl = EmptyCollision();
+            KCL kcl = SampleImage.EmptyCollision();
             kcl.FromOBJ(obj, bindings);
             byte[] data = kcl.Write();
             kcl = new KCL(data);
@@ -61,7 +44,7 @@ namespace Tests.LibNitroKart
         public void ExportedMaterialNamesGiveTheCollisionValueBack()
         {
             var obj = new OBJ(Encoding.ASCII.GetBytes("v 0 0 0\nv 0 0 1\nv 1 0 0\nusemtl a\nf 1 2 3\n"));
-            KCL kcl = EmptyCollision();
+            KCL kcl = SampleImage.EmptyCollision();
             kcl.FromOBJ(obj, new Dictionary<string, KCLBinding> {["a"] = new KCLBinding {Collide = true, Value = KCLBinding.KCLValue.FromUInt16(0x1F2E)}});
 
             string material = new OBJ(kcl.ToOBJ().Write()).Faces[0].Material;
