@@ -60,6 +60,8 @@ namespace MarioKartToolbox
         /// </summary>
         private static MKDS Open(string path)
         {
+            // The project classes find arm9.bin and data beside the project file's folder.
+            path = Path.GetFullPath(path);
             if (Path.GetExtension(path).Equals(".nds", StringComparison.OrdinalIgnoreCase))
                 return new MKDSRomFile(path);
             var project = ProjectFile.FromByteArray<NDSProjectFile>(File.ReadAllBytes(path));
