@@ -4,7 +4,6 @@
  * context's matrices.
  */
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using LibFoundation.Math;
 using LibLevelEditor.Data;
@@ -33,14 +32,11 @@ namespace Tests.LibLevelEditor
             protected override void EmitVertex(Vector3 vertex) => Last = vertex;
         }
 
-        private static void Call(object target, string method, params object[] args) =>
-            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-
         private static void Click(Control gl, int x, int y)
         {
             var e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
-            Call(gl, "OnMouseDown", e);
-            Call(gl, "OnMouseUp", e);
+            Reflect.Call(gl, "OnMouseDown", e);
+            Reflect.Call(gl, "OnMouseUp", e);
         }
 
         [Theory]
@@ -77,7 +73,7 @@ namespace Tests.LibLevelEditor
 
                 Click(gl, cx, cy);
                 var key = new Message();
-                Call(control, "ProcessCmdKey", key, Keys.Delete);
+                Reflect.Call(control, "ProcessCmdKey", key, Keys.Delete);
                 Assert.Empty(section.Entries);
                 Assert.Empty(control.SelectedObjects);
             }

@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using LibNitroKart.MKDS;
 using MarioKartToolbox;
@@ -27,8 +26,7 @@ namespace Tests.Toolbox
                 using (var form = new ConfigForm())
                 {
                     ((Config) form.Controls.OfType<PropertyGrid>().Single().SelectedObject).DefaultBmgLanguage = chosen;
-                    form.GetType().GetMethod("okButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(form, new object[] {null, EventArgs.Empty});
+                    Reflect.Call(form, "okButton_Click");
                     Assert.Equal(DialogResult.Yes, form.DialogResult);
                 }
 

@@ -6,7 +6,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using LibFoundation.Math;
 using LibLevelEditor.UI.InteractiveRenderControl;
@@ -45,8 +44,7 @@ namespace Tests.Toolbox
                     var physical = (KartPhysicalParam.KartEntry) TypeDescriptor.GetProperties(selection)["KartPhysical"].GetValue(selection);
                     physical.TopSpeed = 1.5f;
 
-                    form.GetType().GetMethod("saveButton_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(form, new object[] {null, EventArgs.Empty});
+                    Reflect.Call(form, "saveButton_Click");
                 }
 
                 var saved = new MKDSRomFile(path);

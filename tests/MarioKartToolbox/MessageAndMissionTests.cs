@@ -4,7 +4,6 @@
  */
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using LibFoundation.FileSystem;
 using LibNitro.IO;
@@ -24,13 +23,6 @@ namespace Tests.Toolbox
 
         public void Dispose() => File.Delete(_imagePath);
 
-        private static T Field<T>(Form form, string name) =>
-            (T) form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-
-        private static void Click(Form form, string handler) =>
-            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(form, new object[] {null, EventArgs.Empty});
-
         [Fact]
         public void EditedMessageIsSavedIntoItsArchive()
         {
@@ -40,11 +32,11 @@ namespace Tests.Toolbox
             using (var editor = new BMGEditor(rom, file, archivePath))
             {
                 editor.Show();
-                var list = Field<ListView>(editor, "_messageList");
+                var list = Reflect.Field<ListView>(editor, "_messageList");
                 list.Items[3].Selected = true;
-                Field<TextBox>(editor, "_textBox").Text = text.Replace("\n", "\r\n");
+                Reflect.Field<TextBox>(editor, "_textBox").Text = text.Replace("\n", "\r\n");
                 Assert.Equal(@"[#080104002A00]Edited\nline", list.Items[3].SubItems[1].Text);
-                Click(editor, "saveButton_Click");
+                Reflect.Call(editor, "saveButton_Click");
             }
 
             var bmg = new BMG(~new MKDSRomFile(_imagePath).GetArchiveContents(archivePath)["common.bmg"]);
@@ -57,8 +49,8 @@ namespace Tests.Toolbox
         {
             using (var settings = new MissionSettings(new MKDSRomFile(_imagePath), 2))
             {
-                Field<ComboBox>(settings, "_courseBox").SelectedIndex = 5;
-                Click(settings, "okButton_Click");
+                Reflect.Field<ComboBox>(settings, "_courseBox").SelectedIndex = 5;
+                Reflect.Call(settings, "okButton_Click");
                 Assert.Equal(DialogResult.OK, settings.DialogResult);
             }
 
