@@ -127,7 +127,7 @@ namespace Tests
         private const uint NameStrings = 0x02100000;
 
         /// <summary>
-        /// Bytes that the sequence jump table branches to, one per course.
+        /// Words that the sequence jump table branches to, one per course.
         /// </summary>
         private const uint SequenceIndexBytes = 0x02026000;
 
@@ -312,13 +312,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// Replaces the collision, as the collision dialog does, with a road 1000 units square at
-        /// the height, made from an OBJ model.
+        /// Replaces the collision, as the collision dialog does, with a road at the height, made
+        /// from an OBJ model: X from -x to x, Z from z0 to z1 (1000 units square by default).
         /// </summary>
-        public static KCL Road(KCL kcl, float height)
+        public static KCL Road(KCL kcl, float height, float x = 500, float z0 = -500, float z1 = 500)
         {
             kcl.FromOBJ(new OBJ(Encoding.ASCII.GetBytes(FormattableString.Invariant(
-                    $"v -500 {height} -500\nv -500 {height} 500\nv 500 {height} 500\nv 500 {height} -500\nusemtl road\nf 1 2 3 4\n"))),
+                    $"v {-x} {height} {z0}\nv {-x} {height} {z1}\nv {x} {height} {z1}\nv {x} {height} {z0}\nusemtl road\nf 1 2 3 4\n"))),
                 new Dictionary<string, KCLBinding> {["road"] = new KCLBinding {MaterialName = "road", Collide = true}});
             return kcl;
         }
@@ -366,8 +366,9 @@ namespace Tests
             program = arm9.Write();
             for (int id = 0; id < MKDSARM9.MKDS_NR_COURSES; id++)
             {
-                // Each jump-table word is an ARM branch to a byte holding the course's sequence index.
-                uint entry = 0x0202554C + (uint) id * 4, target = SequenceIndexBytes + (uint) id;
+                // Each jump-table word is an ARM branch to a word whose low byte holds the course's
+                // sequence index (a branch reaches whole words only).
+                uint entry = 0x0202554C + (uint) id * 4, target = SequenceIndexBytes + (uint) id * 4;
                 IOUtil.WriteU32LE(program, (int) (entry - RamAddress), 0xEA000000 | ((target - entry - 8) >> 2));
                 program[target - RamAddress] = (byte) (id % 53);
             }

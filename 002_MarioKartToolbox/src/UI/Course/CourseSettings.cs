@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using LibFoundation.IO;
 using LibFoundation.Math;
@@ -166,7 +167,7 @@ namespace MarioKartToolbox.UI.Course
                 PopulateSequenceList();
                 // Setting SelectedIndex raises comboBox1_SelectedIndexChanged, which stores the
                 // same id back and stops a player that does not exist yet.
-                comboBox1.SelectedIndex = _course.ARM9Data.SequenceTableEntry.SequenceId;
+                comboBox1.SelectedIndex = comboBox1.Items.Cast<ComboboxItem>().ToList().FindIndex(item => item.Id == _course.ARM9Data.SequenceTableEntry.SequenceId);
                 // This assignment raises numericUpDownSEBank_ValueChanged, which writes the same
                 // bank id back into the course.
                 numericUpDownSEBank.Value = _course.ARM9Data.SequenceTableEntry.SoundEffectsBankId;
@@ -417,15 +418,15 @@ namespace MarioKartToolbox.UI.Course
             {
                 mapMinX += mapMaxX - mapMinX - 16383;
             }
-            // Continuing the example, yScale is 2500/136 ≈ 18.4, so mapMinY ≈ -2014 and mapMaxY ≈
-            // 1514. An oversized height is trimmed from both ends.
-            float yScale = (max - dZ) / 136f;
+            // Continuing the example, yScale is also 2000/136 ≈ 14.7, so mapMinY ≈ -1911 and mapMaxY
+            // ≈ 911. An oversized height is trimmed from both ends.
+            float yScale = (maxZ - dZ) / 136f;
             int mapMinY = (int) (dZ - yScale * 28);
-            int mapMaxY = (int) (max + yScale * 28);
+            int mapMaxY = (int) (maxZ + yScale * 28);
             if (mapMaxY - mapMinY > 16383)
             {
                 mapMinY += (mapMaxY - mapMinY - 16383) / 2;
-                mapMaxY -= (mapMaxY - mapMinY - 16383) / 2;
+                mapMaxY -= mapMaxY - mapMinY - 16383;
             }
 
             // The bitmap matches the 256x192 picture box and the 256x192 screen encoded below.
@@ -611,7 +612,7 @@ namespace MarioKartToolbox.UI.Course
         }
 
         /// <summary>
-        /// Stops any running preview, then starts a new player for the selected list position.
+        /// Stops any running preview, then starts a new player for the selected sequence.
         /// </summary>
         void button3_Click(object sender, EventArgs e)
         {
@@ -619,7 +620,7 @@ namespace MarioKartToolbox.UI.Course
             {
                 _sequencePlayer.Stop();
             }
-            _sequencePlayer = new SimpleSequencePlayer(_sdat, comboBox1.SelectedIndex);
+            _sequencePlayer = new SimpleSequencePlayer(_sdat, ((ComboboxItem) comboBox1.SelectedItem).Id);
             _sequencePlayer.Play();
         }
 
@@ -644,13 +645,13 @@ namespace MarioKartToolbox.UI.Course
 
 
         /// <summary>
-        /// Changing the music selection stops the preview and stores the list position as the
-        /// course's sequence id, narrowed to a byte.
+        /// Changing the music selection stops the preview and stores the selected sequence's id in
+        /// the course, narrowed to a byte.
         /// </summary>
         void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
         {
             _sequencePlayer?.Stop();
-            _course.ARM9Data.SequenceTableEntry.SequenceId = (byte) comboBox1.SelectedIndex;
+            _course.ARM9Data.SequenceTableEntry.SequenceId = (byte) ((ComboboxItem) comboBox1.SelectedItem).Id;
         }
 
         void button5_Click(object sender, EventArgs e)
