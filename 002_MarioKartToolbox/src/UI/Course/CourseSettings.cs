@@ -847,8 +847,8 @@ namespace MarioKartToolbox.UI.Course
             tableLayoutPanel5.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel5.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel5.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
-            tableLayoutPanel5.Controls.Add(label13, 0, 0);
-            tableLayoutPanel5.Controls.Add(label15, 0, 0);
+            tableLayoutPanel5.Controls.Add(label13, 2, 0);
+            tableLayoutPanel5.Controls.Add(label15, 1, 0);
             tableLayoutPanel5.Controls.Add(label12, 0, 0);
             tableLayoutPanel5.Controls.Add(label14, 3, 0);
             tableLayoutPanel5.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -910,7 +910,7 @@ namespace MarioKartToolbox.UI.Course
             tableLayoutPanel4.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel4.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel4.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
-            tableLayoutPanel4.Controls.Add(minutes150cc, 0, 0);
+            tableLayoutPanel4.Controls.Add(minutes150cc, 1, 0);
             tableLayoutPanel4.Controls.Add(label11, 0, 0);
             tableLayoutPanel4.Controls.Add(seconds150cc, 2, 0);
             tableLayoutPanel4.Controls.Add(miliseconds150cc, 3, 0);
@@ -931,7 +931,6 @@ namespace MarioKartToolbox.UI.Course
             minutes150cc.Name = "minutes150cc";
             minutes150cc.Size = new System.Drawing.Size(117, 20);
             minutes150cc.TabIndex = 4;
-            minutes150cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // label11
             // 
@@ -952,7 +951,6 @@ namespace MarioKartToolbox.UI.Course
             seconds150cc.Name = "seconds150cc";
             seconds150cc.Size = new System.Drawing.Size(117, 20);
             seconds150cc.TabIndex = 2;
-            seconds150cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // miliseconds150cc
             // 
@@ -963,7 +961,6 @@ namespace MarioKartToolbox.UI.Course
             miliseconds150cc.Name = "miliseconds150cc";
             miliseconds150cc.Size = new System.Drawing.Size(117, 20);
             miliseconds150cc.TabIndex = 3;
-            miliseconds150cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // tableLayoutPanel3
             // 
@@ -1003,7 +1000,6 @@ namespace MarioKartToolbox.UI.Course
             minutes100cc.Name = "minutes100cc";
             minutes100cc.Size = new System.Drawing.Size(117, 20);
             minutes100cc.TabIndex = 1;
-            minutes100cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // seconds100cc
             // 
@@ -1013,7 +1009,6 @@ namespace MarioKartToolbox.UI.Course
             seconds100cc.Name = "seconds100cc";
             seconds100cc.Size = new System.Drawing.Size(117, 20);
             seconds100cc.TabIndex = 2;
-            seconds100cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // miliseconds100cc
             // 
@@ -1024,7 +1019,6 @@ namespace MarioKartToolbox.UI.Course
             miliseconds100cc.Name = "miliseconds100cc";
             miliseconds100cc.Size = new System.Drawing.Size(117, 20);
             miliseconds100cc.TabIndex = 3;
-            miliseconds100cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // tableLayoutPanel2
             // 
@@ -1064,7 +1058,6 @@ namespace MarioKartToolbox.UI.Course
             minutes50cc.Name = "minutes50cc";
             minutes50cc.Size = new System.Drawing.Size(117, 20);
             minutes50cc.TabIndex = 1;
-            minutes50cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // seconds50cc
             // 
@@ -1074,7 +1067,6 @@ namespace MarioKartToolbox.UI.Course
             seconds50cc.Name = "seconds50cc";
             seconds50cc.Size = new System.Drawing.Size(117, 20);
             seconds50cc.TabIndex = 2;
-            seconds50cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // miliseconds50cc
             // 
@@ -1085,7 +1077,6 @@ namespace MarioKartToolbox.UI.Course
             miliseconds50cc.Name = "miliseconds50cc";
             miliseconds50cc.Size = new System.Drawing.Size(117, 20);
             miliseconds50cc.TabIndex = 3;
-            miliseconds50cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // tabPageStaff
             // 
