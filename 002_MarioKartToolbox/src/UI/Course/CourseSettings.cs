@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using LibFoundation.IO;
 using LibFoundation.Math;
@@ -166,7 +167,7 @@ namespace MarioKartToolbox.UI.Course
                 PopulateSequenceList();
                 // Setting SelectedIndex raises comboBox1_SelectedIndexChanged, which stores the
                 // same id back and stops a player that does not exist yet.
-                comboBox1.SelectedIndex = _course.ARM9Data.SequenceTableEntry.SequenceId;
+                comboBox1.SelectedIndex = comboBox1.Items.Cast<ComboboxItem>().ToList().FindIndex(item => item.Id == _course.ARM9Data.SequenceTableEntry.SequenceId);
                 // This assignment raises numericUpDownSEBank_ValueChanged, which writes the same
                 // bank id back into the course.
                 numericUpDownSEBank.Value = _course.ARM9Data.SequenceTableEntry.SoundEffectsBankId;
@@ -417,15 +418,15 @@ namespace MarioKartToolbox.UI.Course
             {
                 mapMinX += mapMaxX - mapMinX - 16383;
             }
-            // Continuing the example, yScale is 2500/136 ≈ 18.4, so mapMinY ≈ -2014 and mapMaxY ≈
-            // 1514. An oversized height is trimmed from both ends.
-            float yScale = (max - dZ) / 136f;
+            // Continuing the example, yScale is also 2000/136 ≈ 14.7, so mapMinY ≈ -1911 and mapMaxY
+            // ≈ 911. An oversized height is trimmed from both ends.
+            float yScale = (maxZ - dZ) / 136f;
             int mapMinY = (int) (dZ - yScale * 28);
-            int mapMaxY = (int) (max + yScale * 28);
+            int mapMaxY = (int) (maxZ + yScale * 28);
             if (mapMaxY - mapMinY > 16383)
             {
                 mapMinY += (mapMaxY - mapMinY - 16383) / 2;
-                mapMaxY -= (mapMaxY - mapMinY - 16383) / 2;
+                mapMaxY -= mapMaxY - mapMinY - 16383;
             }
 
             // The bitmap matches the 256x192 picture box and the 256x192 screen encoded below.
@@ -611,7 +612,7 @@ namespace MarioKartToolbox.UI.Course
         }
 
         /// <summary>
-        /// Stops any running preview, then starts a new player for the selected list position.
+        /// Stops any running preview, then starts a new player for the selected sequence.
         /// </summary>
         void button3_Click(object sender, EventArgs e)
         {
@@ -619,7 +620,7 @@ namespace MarioKartToolbox.UI.Course
             {
                 _sequencePlayer.Stop();
             }
-            _sequencePlayer = new SimpleSequencePlayer(_sdat, comboBox1.SelectedIndex);
+            _sequencePlayer = new SimpleSequencePlayer(_sdat, ((ComboboxItem) comboBox1.SelectedItem).Id);
             _sequencePlayer.Play();
         }
 
@@ -644,13 +645,13 @@ namespace MarioKartToolbox.UI.Course
 
 
         /// <summary>
-        /// Changing the music selection stops the preview and stores the list position as the
-        /// course's sequence id, narrowed to a byte.
+        /// Changing the music selection stops the preview and stores the selected sequence's id in
+        /// the course, narrowed to a byte.
         /// </summary>
         void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
         {
             _sequencePlayer?.Stop();
-            _course.ARM9Data.SequenceTableEntry.SequenceId = (byte) comboBox1.SelectedIndex;
+            _course.ARM9Data.SequenceTableEntry.SequenceId = (byte) ((ComboboxItem) comboBox1.SelectedItem).Id;
         }
 
         void button5_Click(object sender, EventArgs e)
@@ -846,8 +847,8 @@ namespace MarioKartToolbox.UI.Course
             tableLayoutPanel5.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel5.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel5.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
-            tableLayoutPanel5.Controls.Add(label13, 0, 0);
-            tableLayoutPanel5.Controls.Add(label15, 0, 0);
+            tableLayoutPanel5.Controls.Add(label13, 2, 0);
+            tableLayoutPanel5.Controls.Add(label15, 1, 0);
             tableLayoutPanel5.Controls.Add(label12, 0, 0);
             tableLayoutPanel5.Controls.Add(label14, 3, 0);
             tableLayoutPanel5.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -909,7 +910,7 @@ namespace MarioKartToolbox.UI.Course
             tableLayoutPanel4.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel4.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
             tableLayoutPanel4.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 25F));
-            tableLayoutPanel4.Controls.Add(minutes150cc, 0, 0);
+            tableLayoutPanel4.Controls.Add(minutes150cc, 1, 0);
             tableLayoutPanel4.Controls.Add(label11, 0, 0);
             tableLayoutPanel4.Controls.Add(seconds150cc, 2, 0);
             tableLayoutPanel4.Controls.Add(miliseconds150cc, 3, 0);
@@ -930,7 +931,6 @@ namespace MarioKartToolbox.UI.Course
             minutes150cc.Name = "minutes150cc";
             minutes150cc.Size = new System.Drawing.Size(117, 20);
             minutes150cc.TabIndex = 4;
-            minutes150cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // label11
             // 
@@ -951,7 +951,6 @@ namespace MarioKartToolbox.UI.Course
             seconds150cc.Name = "seconds150cc";
             seconds150cc.Size = new System.Drawing.Size(117, 20);
             seconds150cc.TabIndex = 2;
-            seconds150cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // miliseconds150cc
             // 
@@ -962,7 +961,6 @@ namespace MarioKartToolbox.UI.Course
             miliseconds150cc.Name = "miliseconds150cc";
             miliseconds150cc.Size = new System.Drawing.Size(117, 20);
             miliseconds150cc.TabIndex = 3;
-            miliseconds150cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // tableLayoutPanel3
             // 
@@ -1002,7 +1000,6 @@ namespace MarioKartToolbox.UI.Course
             minutes100cc.Name = "minutes100cc";
             minutes100cc.Size = new System.Drawing.Size(117, 20);
             minutes100cc.TabIndex = 1;
-            minutes100cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // seconds100cc
             // 
@@ -1012,7 +1009,6 @@ namespace MarioKartToolbox.UI.Course
             seconds100cc.Name = "seconds100cc";
             seconds100cc.Size = new System.Drawing.Size(117, 20);
             seconds100cc.TabIndex = 2;
-            seconds100cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // miliseconds100cc
             // 
@@ -1023,7 +1019,6 @@ namespace MarioKartToolbox.UI.Course
             miliseconds100cc.Name = "miliseconds100cc";
             miliseconds100cc.Size = new System.Drawing.Size(117, 20);
             miliseconds100cc.TabIndex = 3;
-            miliseconds100cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // tableLayoutPanel2
             // 
@@ -1063,7 +1058,6 @@ namespace MarioKartToolbox.UI.Course
             minutes50cc.Name = "minutes50cc";
             minutes50cc.Size = new System.Drawing.Size(117, 20);
             minutes50cc.TabIndex = 1;
-            minutes50cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // seconds50cc
             // 
@@ -1073,7 +1067,6 @@ namespace MarioKartToolbox.UI.Course
             seconds50cc.Name = "seconds50cc";
             seconds50cc.Size = new System.Drawing.Size(117, 20);
             seconds50cc.TabIndex = 2;
-            seconds50cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // miliseconds50cc
             // 
@@ -1084,7 +1077,6 @@ namespace MarioKartToolbox.UI.Course
             miliseconds50cc.Name = "miliseconds50cc";
             miliseconds50cc.Size = new System.Drawing.Size(117, 20);
             miliseconds50cc.TabIndex = 3;
-            miliseconds50cc.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // tabPageStaff
             // 
