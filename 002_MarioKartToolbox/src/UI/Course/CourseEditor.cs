@@ -704,8 +704,9 @@ namespace MarioKartToolbox.UI.Course
             // section gets no start-point group at all.
             if (_mapData.KartPointStart != null && _mapData.KartPointStart.Entries.Count > 0)
             {
-                byte[] b3dmdl = _courseInfo.GetRomFileDataByPath("/data/KartModelMenu/kart/mario/kart_MR_a.nsbmd");
-                byte[] b3dtex = _courseInfo.GetRomFileDataByPath("/data/KartModelMenu/kart/mario/kart_MR_a.nsbtx");
+                var kartModelMenu = _courseInfo.GetRomArchiveContents("/data/KartModelMenu.carc");
+                byte[] b3dmdl = ~kartModelMenu?["kart/mario/kart_MR_a.nsbmd"];
+                byte[] b3dtex = ~kartModelMenu?["kart/mario/kart_MR_a.nsbtx"];
                 if (b3dmdl != null && b3dtex != null)
                 {
                     NSBMD mdl3d = new NSBMD(b3dmdl);
