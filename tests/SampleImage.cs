@@ -176,7 +176,9 @@ namespace Tests
             AddKartArchives(files);
             byte[] map = CourseMap().Write();
             AddArchive(files, $"/data/Course/{CourseName(1)}.carc", Missions.Select(m => ($"MissionRun/{m.Name}_tool.nkm", map))
-                .Append(("course_map.nkm", map)).Append(("course_collision.kcl", Road(EmptyCollision(), 0).Write())).ToArray());
+                .Append(("course_map.nkm", map)).Append(("course_collision.kcl", Road(EmptyCollision(), 0).Write()))
+                .Append(("course_model.nsbmd", Model)).Append(("course_model_V.nsbmd", Model))
+                .Append(("course_model.nsbta", G3d("BTA0", "SRT0", new byte[] {0, 0, 0, 0, 60, 0, 0, 0}))).ToArray());
             AddArchive(files, $"/data/Course/{CourseName(1)}Tex.carc",
                 Picture("Map2D/global", "Map2D/global1.NSCR").Concat(Picture("Map2D/local", "Map2D/local2.NSCR")).ToArray());
             // The main program's picture table gives course 1 picture 0, nitro01.
@@ -187,8 +189,37 @@ namespace Tests
         }
 
         /// <summary>
-        /// The kart archives with zeroed kart files of the sizes their classes read (no models) and
-        /// an empty tire model folder.
+        /// A 3D file as the renderer stand-in reads it: a block holding one entry in its name
+        /// dictionary, then an empty texture block.
+        /// </summary>
+        private static byte[] G3d(string file, string block, byte[] entry)
+        {
+            var stream = new MemoryStream();
+            var w = new BinaryWriter(stream);
+            w.Write(Encoding.ASCII.GetBytes(file));
+            w.Write(new byte[10]);
+            w.Write((ushort) 2);
+            w.Write(0x18);
+            w.Write(0x18 + 40 + entry.Length);
+            w.Write(Encoding.ASCII.GetBytes(block));
+            w.Write(40 + entry.Length);
+            // The dictionary: one entry, its table 8 bytes on (unit 4, names 8 bytes on, the entry 40 bytes into the block).
+            w.Write(new byte[] {0, 1, 0, 0, 0, 0, 8, 0, 4, 0, 8, 0, 40, 0, 0, 0});
+            w.Write(Encoding.ASCII.GetBytes("entry".PadRight(16, '\0')));
+            w.Write(entry);
+            w.Write(Encoding.ASCII.GetBytes("TEX0"));
+            w.Write(8);
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// A model with no materials (their dictionary 0x40 bytes into the model) and its textures.
+        /// </summary>
+        private static byte[] Model => G3d("BMD0", "MDL0", new byte[0x50].Select((b, i) => i == 8 ? (byte) 0x40 : b).ToArray());
+
+        /// <summary>
+        /// The kart archives with zeroed kart files of the sizes their classes read, the first
+        /// kart's model and an empty tire model folder.
         /// </summary>
         private static void AddKartArchives(FSDirectory files)
         {
@@ -198,7 +229,8 @@ namespace Tests
                 (CharacterKartLocator.KartMenuParamFile.Name, new byte[37 * 12]),
                 (CharacterKartLocator.CharMenuParamFile.Name, new byte[13 * 2]),
                 (CharacterKartLocator.KartAppearFile.Name, Encoding.ASCII.GetBytes("NKKT").Concat(new byte[] {2, 3, 0, 1, 0, 1, 1, 0}).ToArray()),
-                ("kart/tire/", null));
+                ("kart/tire/", null), ($"{CharacterKartLocator.GetKartPath(0)}.nsbmd", Model),
+                ($"{CharacterKartLocator.GetKartPath(0)}.nsbtx", G3d("BTX0", "TEX0", new byte[0])));
             AddArchive(files, CharacterKartLocator.KartModelMainAArchive,
                 (CharacterKartLocator.KartPhysicalParamFile.Name, new byte[37 * 0x98]),
                 (CharacterKartLocator.CharPhysicalParamFile.Name, new byte[13 * 8]),
@@ -292,7 +324,8 @@ namespace Tests
             map.Area = new Area();
             map.Area.Entries.Add(new Area.AreaEntry {Position = position, Shape = AreaShapeType.Cylinder});
             map.Camera = new Came();
-            map.Camera.Entries.Add(new Came.CameEntry {Position = position, FieldOfViewBeginSine = 0.5f, Type = Came.CameraType.DemoCamera});
+            map.Camera.Entries.Add(new Came.CameEntry {Position = position, FieldOfViewBeginSine = 0.5f, Type = Came.CameraType.DemoCamera,
+                FirstIntroCamera = Came.CameIntroCamera.FirtCamera, Duration = 30});
             return map;
         }
 

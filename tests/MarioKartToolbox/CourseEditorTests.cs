@@ -18,7 +18,7 @@ using LibNitroKart.MKDS.Course;
 using LibNitroKart.MKDS.NKM;
 using LibNitroKart.MKDS.Rom;
 using MarioKartToolbox;
-using MarioKartToolbox.NKM;
+using MarioKartToolbox.MarioKart.MKDS;
 using MarioKartToolbox.UI.Course;
 using MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course;
 using Newtonsoft.Json;
@@ -64,6 +64,8 @@ namespace Tests.Toolbox
             {
                 Assert.Equal("Course Editor (Course 76)", form.Text);
                 Assert.Equal(18, Reflect.Field<TabControl>(form, "tabControl2").TabPages.Count);
+                // The start point is drawn with the kart model from KartModelMenu.carc.
+                Assert.Single(Reflect.Field<RenderEntity3D>(form, "_render3D").RenderGroups.OfType<KTPSRenderGroup3D>());
             }
 
             using (CourseEditor form = Show(course, "mr01"))
@@ -150,7 +152,7 @@ namespace Tests.Toolbox
         }
 
         [Fact]
-        public void LayerShownOrHiddenIsSavedInTheConfigAndViewsSwitch()
+        public void LayerShownOrHiddenIsSavedInTheConfigViewsSwitchAndIntroPlays()
         {
             bool old = ConfigManager.Config.CourseEditor.Show3D.ShowObji;
             try
@@ -167,6 +169,17 @@ namespace Tests.Toolbox
                     Reflect.Field<ToolStripButton>(form, "mode3DButton").Checked = false;
                     Reflect.Call(form, "mode3DButton_Click");
                     Assert.Same(Reflect.Field<RenderEntity2D>(form, "_render2D"), control.SelectedRenderEntity);
+
+                    // The course intro player plays from the map's first intro camera and steps on.
+                    Reflect.Field<ToolStripButton>(form, "toolStripButton1").Checked = true;
+                    Reflect.Call(form, "toolStripButton1_Click");
+                    var player = Reflect.Field<MKDSCourseIntroPlayer>(form, "_courseIntroPlayer");
+                    Reflect.Call(form, "toolStripButton7_Click");
+                    Assert.True(player.Playing);
+                    Reflect.Call(form, "toolStripButton7_Click");
+                    Reflect.Call(form, "toolStripButton9_Click");
+                    Reflect.Call(form, "toolStripButton8_Click");
+                    Assert.False(player.Playing);
 
                     // The close confirmation is a message box; what it leads to is the closed handler.
                     Reflect.Call(form, "Form1_FormClosed", null, new FormClosedEventArgs(CloseReason.UserClosing));
