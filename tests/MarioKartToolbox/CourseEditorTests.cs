@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using LibFoundation.Math;
 using LibLevelEditor.IO;
 using LibLevelEditor.UI.InteractiveRenderControl;
-using LibLevelEditor.UI.InteractiveRenderControl.InteractionModes;
 using LibLevelEditor.UI.InteractiveRenderControl.RenderEntities;
 using LibNitroKart.MKDS;
 using LibNitroKart.MKDS.Course;
@@ -144,9 +143,7 @@ namespace Tests.Toolbox
 
                 control.SelectedObjects.Clear();
                 control.SelectedObjects.Add(new SelectedObject(map.ObjectInformation[1], 0));
-                var key = Keys.Delete;
-                control.GetType().GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(control, new object[] {new Message(), key});
+                Reflect.Call(control, "ProcessCmdKey", new Message(), Keys.Delete);
                 Assert.Single(map.ObjectInformation.Entries);
             }
         }
