@@ -154,7 +154,8 @@ namespace Tests.Toolbox
             bool old = ConfigManager.Config.CourseEditor.Show3D.ShowObji;
             try
             {
-                using (CourseEditor form = Show(Open()))
+                MKDSRomCourse course = Open();
+                using (CourseEditor form = Show(course))
                 {
                     var show3D = Reflect.Field<ToolStripDropDownItem>(form, "show3dButton");
                     ((ToolStripMenuItem) show3D.DropDownItems[0]).Checked = !old;
@@ -165,7 +166,17 @@ namespace Tests.Toolbox
                     var control = Reflect.Field<InteractiveRenderControl>(form, "interactiveRenderControl1");
                     Reflect.Field<ToolStripButton>(form, "mode3DButton").Checked = false;
                     Reflect.Call(form, "mode3DButton_Click");
-                    Assert.Same(Reflect.Field<RenderEntity2D>(form, "_render2D"), control.SelectedRenderEntity);
+                    var render2D = Reflect.Field<RenderEntity2D>(form, "_render2D");
+                    Assert.Same(render2D, control.SelectedRenderEntity);
+
+                    // The global map overlay is shown and its far corner dragged, as the view's move does.
+                    Reflect.Field<ToolStripComboBox>(form, "mapTypeComboBox").SelectedIndex = 1;
+                    Reflect.Field<ToolStripButton>(form, "localGlobalMapButton").Checked = true;
+                    Reflect.Call(form, "localMapButton_CheckedChanged");
+                    Assert.True(render2D.RenderGroups.OfType<GlobalMapRenderGroup>().Single().Enabled);
+                    MKDSARM9.SubMapCoords coords = course.ARM9Data.GlobalMapCoords;
+                    Assert.True(render2D.SetObjectPosition(new SelectedObject(coords, 1), new Vector3(600, 0, 700)));
+                    Assert.Equal(600, coords.MaxX);
 
                     // The course intro player plays from the map's first intro camera and steps on.
                     Reflect.Field<ToolStripButton>(form, "toolStripButton1").Checked = true;
