@@ -75,7 +75,9 @@ namespace Tests
             writer.Write(32);
             writer.Write(new byte[24]);
             var bmg = new BMG(stream.ToArray());
-            foreach (string message in messages) bmg.Messages.Add(new BMG.BMGMessage(message));
+            // Each entry's attribute bytes hold its index, so that edits can be seen to keep them.
+            for (int i = 0; i < messages.Length; i++)
+                bmg.Messages.Add(new BMG.BMGMessage(messages[i]) {Attributes = BitConverter.GetBytes(i)});
             return bmg.Write();
         }
 

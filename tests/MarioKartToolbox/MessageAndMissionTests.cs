@@ -41,6 +41,7 @@ namespace Tests.Toolbox
 
             var bmg = new BMG(~new MKDSRomFile(_imagePath).GetArchiveContents(archivePath)["common.bmg"]);
             Assert.Equal(text, bmg.Messages[3].ToString());
+            Assert.Equal(BitConverter.GetBytes(3), bmg.Messages[3].Attributes);
             Assert.Equal(SampleImage.CourseDisplayName(4), bmg.Messages[4].ToString());
         }
 

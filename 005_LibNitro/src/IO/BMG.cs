@@ -24,7 +24,7 @@ namespace LibNitro.IO
             /// <summary>
             /// The INF1 entry's bytes after the text offset; null gives zeros.
             /// </summary>
-            internal byte[] Attributes;
+            public byte[] Attributes;
 
             public BMGMessage(string text)
             {

@@ -92,7 +92,8 @@ namespace MarioKartToolbox.UI.Message
             string text = _textBox.Text.Replace("\r\n", "\n");
             if (index < 0 || text == _bmg.Messages[index].ToString())
                 return;
-            _bmg.Messages[index] = new BMG.BMGMessage(text);
+            // The entry's attribute bytes stay with the message.
+            _bmg.Messages[index] = new BMG.BMGMessage(text) {Attributes = _bmg.Messages[index].Attributes};
             _messageList.Items[index].SubItems[1].Text = ListText(index);
         }
 
