@@ -49,34 +49,8 @@ namespace LibNitroKart.MKDS.NKM
 
     public class Epoi : NkmSection<Epoi.EpoiEntry>
     {
-        /// <summary>
-        /// 0x18 bytes: fx32 position, fx32 point size, s16 drifting, s16 unknown, u32 unknown.
-        /// </summary>
-        public class EpoiEntry : NkmEntry, IRoutePoint
+        public class EpoiEntry : EnemyRoutePointEntry
         {
-            public Vector3 Position { get; set; }
-            public float PointSize { get; set; }
-            public short Drifting { get; set; }
-            public short Unknown1 { get; set; }
-            public uint Unknown2 { get; set; }
-
-            protected override void Read(EndianBinaryReaderEx er)
-            {
-                Position = er.ReadVecFx32();
-                PointSize = er.ReadFx32();
-                Drifting = er.ReadInt16();
-                Unknown1 = er.ReadInt16();
-                Unknown2 = er.ReadUInt32();
-            }
-
-            protected override void Write(EndianBinaryWriterEx ew)
-            {
-                ew.WriteVecFx32(Position);
-                ew.WriteFx32(PointSize);
-                ew.Write(Drifting);
-                ew.Write(Unknown1);
-                ew.Write(Unknown2);
-            }
         }
 
         /// <summary>
@@ -88,6 +62,37 @@ namespace LibNitroKart.MKDS.NKM
             foreach (EpoiEntry entry in Entries)
                 ipoi.Entries.Add(new Ipoi.IpoiEntry {Position = entry.Position, PointSize = entry.PointSize});
             return ipoi;
+        }
+    }
+
+    /// <summary>
+    /// A point of a route that computer drivers follow (EPOI, MEPO), 0x18 bytes: fx32 position,
+    /// fx32 point size, s16 drifting, s16 unknown, u32 unknown.
+    /// </summary>
+    public abstract class EnemyRoutePointEntry : NkmEntry, IRoutePoint
+    {
+        public Vector3 Position { get; set; }
+        public float PointSize { get; set; }
+        public short Drifting { get; set; }
+        public short Unknown1 { get; set; }
+        public uint Unknown2 { get; set; }
+
+        protected override void Read(EndianBinaryReaderEx er)
+        {
+            Position = er.ReadVecFx32();
+            PointSize = er.ReadFx32();
+            Drifting = er.ReadInt16();
+            Unknown1 = er.ReadInt16();
+            Unknown2 = er.ReadUInt32();
+        }
+
+        protected override void Write(EndianBinaryWriterEx ew)
+        {
+            ew.WriteVecFx32(Position);
+            ew.WriteFx32(PointSize);
+            ew.Write(Drifting);
+            ew.Write(Unknown1);
+            ew.Write(Unknown2);
         }
     }
 

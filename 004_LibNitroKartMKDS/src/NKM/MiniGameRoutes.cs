@@ -2,7 +2,6 @@
  * The routes of the enemies in mission and battle maps: MEPO points and MEPA routes.
  */
 using LibEndianBinaryIO;
-using LibFoundation.Math;
 using LibLevelEditor.Data;
 
 namespace LibNitroKart.MKDS.NKM
@@ -10,33 +9,10 @@ namespace LibNitroKart.MKDS.NKM
     public class Mepo : NkmSection<Mepo.MepoEntry>
     {
         /// <summary>
-        /// 0x18 bytes: fx32 position, fx32 point size, s16 drifting, s16 unknown, u32 unknown.
+        /// Laid out as an EPOI point.
         /// </summary>
-        public class MepoEntry : NkmEntry, IRoutePoint
+        public class MepoEntry : EnemyRoutePointEntry
         {
-            public Vector3 Position { get; set; }
-            public float PointSize { get; set; }
-            public short Drifting { get; set; }
-            public short Unknown1 { get; set; }
-            public uint Unknown2 { get; set; }
-
-            protected override void Read(EndianBinaryReaderEx er)
-            {
-                Position = er.ReadVecFx32();
-                PointSize = er.ReadFx32();
-                Drifting = er.ReadInt16();
-                Unknown1 = er.ReadInt16();
-                Unknown2 = er.ReadUInt32();
-            }
-
-            protected override void Write(EndianBinaryWriterEx ew)
-            {
-                ew.WriteVecFx32(Position);
-                ew.WriteFx32(PointSize);
-                ew.Write(Drifting);
-                ew.Write(Unknown1);
-                ew.Write(Unknown2);
-            }
         }
     }
 
