@@ -151,7 +151,7 @@ namespace LibNitroKart.MKDS
             plane = null;
             foreach (KCLPlane candidate in Planes)
             {
-                if (groundOnly && MKDSConst.KCLCollisionTypes[(candidate.CollisionType >> 8) & 0x1F].ExpectedEffect != KCLCollisionType.Effect.Road)
+                if (groundOnly && MKDSConst.KCLCollisionTypes[KCLBinding.KCLValue.FromUInt16(candidate.CollisionType).Type].ExpectedEffect != KCLCollisionType.Effect.Road)
                     continue;
                 Triangle tri = GetTriangle(candidate);
                 Vector3 edge1 = tri.PointB - tri.PointA, edge2 = tri.PointC - tri.PointA;

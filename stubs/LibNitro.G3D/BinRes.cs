@@ -6,6 +6,7 @@
 using System.Collections.Generic;
 using LibNitro.G3D.BinRes.MDL0;
 using LibNitro.G3D.BinRes.SRT0;
+using LibNitro.IO;
 
 namespace LibNitro.G3D.BinRes
 {
@@ -103,7 +104,7 @@ namespace LibNitro.G3D.BinRes.SRT0
         /// </summary>
         public TexSRTAnm(byte[] data, int offset)
         {
-            NrFrames = G3dFile.U16(data, offset + 4);
+            NrFrames = IOUtil.ReadU16LE(data, offset + 4);
         }
     }
 }

@@ -5,16 +5,12 @@
  */
 using System.IO;
 using System.Text;
+using LibNitro.IO;
 
 namespace LibNitro.G3D.BinRes
 {
     internal static class G3dFile
     {
-        internal static ushort U16(byte[] data, int offset) => (ushort) (data[offset] | (data[offset + 1] << 8));
-
-        internal static int S32(byte[] data, int offset) =>
-            data[offset] | (data[offset + 1] << 8) | (data[offset + 2] << 16) | (data[offset + 3] << 24);
-
         internal static bool HasSignature(byte[] data, int offset, string signature) =>
             data.Length >= offset + 4 && Encoding.ASCII.GetString(data, offset, 4) == signature;
 
@@ -27,10 +23,10 @@ namespace LibNitro.G3D.BinRes
         {
             if (data == null || !HasSignature(data, 0, fileSignature))
                 throw new InvalidDataException("Not a " + fileSignature + " file.");
-            int count = U16(data, 0x0E);
+            int count = IOUtil.ReadU16LE(data, 0x0E);
             for (int i = 0; i < count; i++)
             {
-                int offset = S32(data, 0x10 + i * 4);
+                int offset = (int) IOUtil.ReadU32LE(data, 0x10 + i * 4);
                 if (HasSignature(data, offset, blockSignature))
                     return offset;
             }
@@ -44,14 +40,14 @@ namespace LibNitro.G3D.BinRes
         internal static string[] ReadNames(byte[] data, int dict, out int[] offsets)
         {
             int count = data[dict + 1];
-            int entries = dict + U16(data, dict + 6);
-            int unit = U16(data, entries);
-            int names = entries + U16(data, entries + 2);
+            int entries = dict + IOUtil.ReadU16LE(data, dict + 6);
+            int unit = IOUtil.ReadU16LE(data, entries);
+            int names = entries + IOUtil.ReadU16LE(data, entries + 2);
             var result = new string[count];
             offsets = new int[count];
             for (int i = 0; i < count; i++)
             {
-                offsets[i] = S32(data, entries + 4 + i * unit);
+                offsets[i] = (int) IOUtil.ReadU32LE(data, entries + 4 + i * unit);
                 result[i] = Encoding.ASCII.GetString(data, names + i * 16, 16).TrimEnd('\0');
             }
             return result;

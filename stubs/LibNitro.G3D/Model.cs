@@ -4,6 +4,7 @@
  * drawing code (SBC) are not read.
  */
 using LibNitro.G3D.BinRes;
+using LibNitro.IO;
 
 namespace LibNitro.G3D.BinRes.MDL0
 {
@@ -23,9 +24,9 @@ namespace LibNitro.G3D.BinRes.MDL0
                 boxW = Fx16(data, info + 0x1E),
                 boxH = Fx16(data, info + 0x20),
                 boxD = Fx16(data, info + 0x22),
-                boxPosScale = G3dFile.S32(data, info + 0x24) / 4096f
+                boxPosScale = (int) IOUtil.ReadU32LE(data, info + 0x24) / 4096f
             };
-            int mat = offset + G3dFile.S32(data, offset + 8);
+            int mat = offset + (int) IOUtil.ReadU32LE(data, offset + 8);
             string[] names = G3dFile.ReadNames(data, mat + 4, out int[] offsets);
             var list = new Material[names.Length];
             for (int i = 0; i < list.Length; i++)
@@ -33,9 +34,9 @@ namespace LibNitro.G3D.BinRes.MDL0
                 int m = mat + offsets[i];
                 list[i] = new Material
                 {
-                    diffAmb = (uint) G3dFile.S32(data, m + 4),
-                    specEmi = (uint) G3dFile.S32(data, m + 8),
-                    polyAttr = (uint) G3dFile.S32(data, m + 0xC)
+                    diffAmb = IOUtil.ReadU32LE(data, m + 4),
+                    specEmi = IOUtil.ReadU32LE(data, m + 8),
+                    polyAttr = IOUtil.ReadU32LE(data, m + 0xC)
                 };
             }
             materials = new MaterialSet { dict = new ResDict { names = names }, materials = list };
@@ -44,7 +45,7 @@ namespace LibNitro.G3D.BinRes.MDL0
         public ModelInfo info;
         public MaterialSet materials;
 
-        private static float Fx16(byte[] data, int offset) => (short) G3dFile.U16(data, offset) / 4096f;
+        private static float Fx16(byte[] data, int offset) => (short) IOUtil.ReadU16LE(data, offset) / 4096f;
 
         /// <summary>
         /// Colours are BGR555: diffuse and specular in the low half of their word, ambient and

@@ -4,6 +4,7 @@
  */
 using System.Drawing;
 using LibEndianBinaryIO;
+using LibNitro.GFX;
 
 namespace LibNitroKart.MKDS.NKM
 {
@@ -77,16 +78,12 @@ namespace LibNitroKart.MKDS.NKM
         }
 
         /// <summary>
-        /// Each 5-bit channel c becomes c * 8 + c / 4, so 31 is 255 and dividing by 8 gives c back.
+        /// The console's 15-bit colours, widened and narrowed as GFXUtil does: 31 is 255.
         /// </summary>
-        private static Color ReadColor(EndianBinaryReaderEx er)
-        {
-            ushort value = er.ReadUInt16();
-            int Channel(int shift) => ((value >> shift) & 0x1F) << 3 | ((value >> shift) & 0x1F) >> 2;
-            return Color.FromArgb(Channel(0), Channel(5), Channel(10));
-        }
+        private static Color ReadColor(EndianBinaryReaderEx er) =>
+            Color.FromArgb((int) GFXUtil.ConvertColorFormat(er.ReadUInt16(), ColorFormat.XBGR1555, ColorFormat.ARGB8888));
 
         private static void WriteColor(EndianBinaryWriterEx ew, Color color) =>
-            ew.Write((ushort) (color.R >> 3 | (color.G >> 3) << 5 | (color.B >> 3) << 10));
+            ew.Write((ushort) GFXUtil.ConvertColorFormat((uint) color.ToArgb(), ColorFormat.ARGB8888, ColorFormat.XBGR1555));
     }
 }

@@ -84,8 +84,8 @@ namespace LibNitro.G2D
             {
                 IOUtil.WriteU16LE(_head, 0, Height);
                 IOUtil.WriteU16LE(_head, 2, Width);
-                NitroFileFrame.WriteU32LE(_head, 4, (uint) PixelFormat);
-                NitroFileFrame.WriteU32LE(_head, 16, (uint) CharacterData.Length);
+                IOUtil.WriteU32LE(_head, 4, (uint) PixelFormat);
+                IOUtil.WriteU32LE(_head, 16, (uint) CharacterData.Length);
                 return NitroFileFrame.Join(_head, CharacterData, _tail);
             }
         }

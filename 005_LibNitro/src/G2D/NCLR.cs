@@ -69,8 +69,8 @@ namespace LibNitro.G2D
                 var data = new byte[Palette.Length * 2];
                 for (int i = 0; i < Palette.Length; i++)
                     IOUtil.WriteU16LE(data, i * 2, Palette[i]);
-                NitroFileFrame.WriteU32LE(_head, 0, (uint) PaletteFormat);
-                NitroFileFrame.WriteU32LE(_head, 8, (uint) data.Length);
+                IOUtil.WriteU32LE(_head, 0, (uint) PaletteFormat);
+                IOUtil.WriteU32LE(_head, 8, (uint) data.Length);
                 return NitroFileFrame.Join(_head, data, _tail);
             }
         }

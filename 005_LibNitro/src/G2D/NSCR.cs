@@ -87,7 +87,7 @@ namespace LibNitro.G2D
                 IOUtil.WriteU16LE(_head, 2, Height);
                 IOUtil.WriteU16LE(_head, 4, (ushort) ColorMode);
                 IOUtil.WriteU16LE(_head, 6, (ushort) Type);
-                NitroFileFrame.WriteU32LE(_head, 8, (uint) ScreenData.Length);
+                IOUtil.WriteU32LE(_head, 8, (uint) ScreenData.Length);
                 return NitroFileFrame.Join(_head, ScreenData, _tail);
             }
         }

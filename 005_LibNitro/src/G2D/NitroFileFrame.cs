@@ -78,7 +78,7 @@ namespace LibNitro.G2D
                 writer.Write(block.Value);
             }
             byte[] file = stream.ToArray();
-            WriteU32LE(file, 8, (uint) file.Length);
+            IOUtil.WriteU32LE(file, 8, (uint) file.Length);
             return file;
         }
 
@@ -102,12 +102,6 @@ namespace LibNitro.G2D
             var slice = new byte[count];
             Array.Copy(source, offset, slice, 0, count);
             return slice;
-        }
-
-        public static void WriteU32LE(byte[] data, int offset, uint value)
-        {
-            IOUtil.WriteU16LE(data, offset, (ushort) value);
-            IOUtil.WriteU16LE(data, offset + 2, (ushort) (value >> 16));
         }
     }
 }
