@@ -260,12 +260,30 @@ namespace Tests.Toolbox
 
             using (var dialog = new TransformNkmDialog(map))
             {
-                Reflect.Field<TransformNkmDialog.Transformation>(dialog, "_transformation").Offset = new Vector3(10, 0, 0);
+                dialog.Show();
+                Application.DoEvents();
+                // Typed into the grid's rows as a user types them: the offset whole, the scale's Y alone.
+                var grid = Reflect.Field<PropertyGrid>(dialog, "propertyGrid1");
+                Assert.False(Type(grid, "Offset", "10, 0"));
+                Assert.True(Type(grid, "Offset", "(10, 0, 0)"));
+                Assert.True(Type(grid, "ScaleFactor.Y", "2"));
                 Reflect.Call(dialog, "button1_Click");
             }
 
             Assert.Equal(new Vector3(510, 0, 0), map.EnemyPoint[5].Position);
-            Assert.Equal(new Vector3(-1190.5f, 30, 4000.25f), map.ObjectInformation[0].Position);
+            Assert.Equal(new Vector3(-1190.5f, 60, 4000.25f), map.ObjectInformation[0].Position);
+        }
+
+        /// <summary>Enters text in the grid row at path ("ScaleFactor.Y"), as its edit box does; false if the grid refuses it.</summary>
+        private static bool Type(PropertyGrid grid, string path, string text)
+        {
+            GridItem row = grid.SelectedGridItem;
+            while (row.Parent != null)
+                row = row.Parent;
+            foreach (string label in path.Split('.'))
+                row = row.GridItems[label];
+            object[] args = {text, null};
+            return (bool) row.GetType().GetMethod("SetValue").Invoke(row, args);
         }
     }
 }

@@ -1,6 +1,7 @@
 /*
  * Three-component float vector with value semantics. X, Y and Z are properties so a property grid
- * can rebuild the value through ValueTypeTypeConverter; a tuple (x, y, z) converts to it.
+ * can rebuild the value through ValueTypeTypeConverter, which also reads the text "(x, y, z)" that
+ * ToString gives; a tuple (x, y, z) converts to it.
  */
 using System;
 using System.ComponentModel;
