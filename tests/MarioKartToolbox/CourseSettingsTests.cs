@@ -54,7 +54,11 @@ namespace Tests.Toolbox
             {
                 Set(form, "numericUpDownTLX", -600);
                 Set(form, "numericUpDownLocalBRY", 300);
-                // Course 1's sequence 1 is the archive's null record, so the list holds 0 and 2.
+                // Course 1's sequence 1 is the archive's null record, so the list holds 0 and 2 and
+                // nothing is selected: Play and Stop do not throw.
+                Assert.Null(Reflect.Field<ComboBox>(form, "comboBox1").SelectedItem);
+                Reflect.Call(form, "button3_Click");
+                Reflect.Call(form, "button4_Click");
                 Reflect.Field<ComboBox>(form, "comboBox1").SelectedIndex = 1;
                 Reflect.Call(form, "button3_Click");
                 Assert.True(Reflect.Field<SimpleSequencePlayer>(form, "_sequencePlayer").IsPlaying);

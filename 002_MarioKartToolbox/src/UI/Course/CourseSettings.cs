@@ -612,7 +612,8 @@ namespace MarioKartToolbox.UI.Course
         }
 
         /// <summary>
-        /// Stops any running preview, then starts a new player for the selected sequence.
+        /// Stops any running preview, then starts a new player for the selected sequence, or for
+        /// -1 when nothing is selected.
         /// </summary>
         void button3_Click(object sender, EventArgs e)
         {
@@ -620,7 +621,7 @@ namespace MarioKartToolbox.UI.Course
             {
                 _sequencePlayer.Stop();
             }
-            _sequencePlayer = new SimpleSequencePlayer(_sdat, ((ComboboxItem) comboBox1.SelectedItem).Id);
+            _sequencePlayer = new SimpleSequencePlayer(_sdat, ((ComboboxItem?) comboBox1.SelectedItem)?.Id ?? -1);
             _sequencePlayer.Play();
         }
 
@@ -646,12 +647,13 @@ namespace MarioKartToolbox.UI.Course
 
         /// <summary>
         /// Changing the music selection stops the preview and stores the selected sequence's id in
-        /// the course, narrowed to a byte.
+        /// the course, narrowed to a byte; with nothing selected the course keeps its id.
         /// </summary>
         void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
         {
             _sequencePlayer?.Stop();
-            _course.ARM9Data.SequenceTableEntry.SequenceId = (byte) ((ComboboxItem) comboBox1.SelectedItem).Id;
+            if (comboBox1.SelectedItem is ComboboxItem item)
+                _course.ARM9Data.SequenceTableEntry.SequenceId = (byte) item.Id;
         }
 
         void button5_Click(object sender, EventArgs e)
