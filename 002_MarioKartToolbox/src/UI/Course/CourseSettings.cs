@@ -564,7 +564,9 @@ namespace MarioKartToolbox.UI.Course
                    _course.CoursePictureScreen = cScreen;
                    prog.Invoke(new Action(() =>
                        {
-                            prog.Close();
+                            // Setting the result ends the modal loop; Mono ignores Close() while another
+                            // modal form, such as these settings, is the active form.
+                            prog.DialogResult = DialogResult.OK;
                        }));
 
 
