@@ -123,20 +123,26 @@ namespace LibLevelEditor.UI.InteractiveRenderControl
 
         private void OnMouseWheel(object sender, MouseEventArgs e)
         {
+            if (!_initialized)
+                return;
+
             SelectedRenderEntity.Scroll(this, e);
         }
 
         /// <summary>
         /// The first entity added becomes selected, since Count is 1 right after that add. Removing
-        /// the selected entity sets the selection to null, which stops rendering until another
-        /// entity is chosen.
+        /// the selected entity clears the selected objects and sets the selection to null, which
+        /// stops rendering until another entity is chosen.
         /// </summary>
         private void RenderEntities_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == NotifyCollectionChangedAction.Add && RenderEntities.Count == 1)
                 SelectedRenderEntity = RenderEntities[0];
             else if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems.Contains(SelectedRenderEntity))
+            {
+                SelectedObjects.Clear();
                 SelectedRenderEntity = null;
+            }
         }
 
         #endregion

@@ -1,9 +1,10 @@
 /*
  * The render control as the editors use it: a form under Xvfb holding it with a 3D or 2D entity and
- * a point group; clicks picked through the real colour read-back, the Delete key, and the command
- * context's matrices.
+ * a point group; clicks picked through the real colour read-back, the Delete key, removing the
+ * entity, and the command context's matrices.
  */
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using LibFoundation.Math;
 using LibLevelEditor.Data;
@@ -76,6 +77,16 @@ namespace Tests.LibLevelEditor
                 Reflect.Call(control, "ProcessCmdKey", key, Keys.Delete);
                 Assert.Empty(section.Entries);
                 Assert.Empty(control.SelectedObjects);
+
+                // Removing the entity drops its selection; wheel and Delete then do nothing.
+                section.Entries.Add(point);
+                Click(gl, cx, cy);
+                control.RenderEntities.Remove(entity);
+                typeof(Control).GetMethod("OnMouseWheel", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.None, 0, cx, cy, 120) });
+                Reflect.Call(control, "ProcessCmdKey", key, Keys.Delete);
+                Assert.Empty(control.SelectedObjects);
+                Assert.Single(section.Entries);
             }
         }
 
