@@ -3,6 +3,7 @@
  * a point group; clicks picked through the real colour read-back, the Delete key, removing the
  * entity, and the command context's matrices.
  */
+using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -25,12 +26,13 @@ namespace Tests.LibLevelEditor
             public Vector3 Position { get; set; }
         }
 
-        private class RecordingContext : CommandContext
+        internal class RecordingContext : CommandContext
         {
             public Vector3 Last;
+            public readonly List<Vector3> Vertices = new List<Vector3>();
             public override void Begin(DS3D.NtrPrimitiveType type) { }
             public override void End() { }
-            protected override void EmitVertex(Vector3 vertex) => Last = vertex;
+            protected override void EmitVertex(Vector3 vertex) => Vertices.Add(Last = vertex);
         }
 
         private static void Click(Control gl, int x, int y)

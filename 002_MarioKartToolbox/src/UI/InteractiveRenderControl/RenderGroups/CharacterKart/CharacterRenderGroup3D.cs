@@ -113,7 +113,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.CharacterKar
 
             Render(context, character, pickingGroupId != -1);
 
-            if (selection.Contains(new SelectedObject(character, 0)) || (mouseOverSelection == new SelectedObject(character, 0) && pickingGroupId == -1))
+            if ((selection.Contains(new SelectedObject(character, 0)) || mouseOverSelection == new SelectedObject(character, 0)) && pickingGroupId == -1)
             {
                 RenderUtil.DrawSelected(context,
                     mouseOverSelection == new SelectedObject(character, 0)

@@ -60,8 +60,8 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.CharacterKar
 				}
 
 				Render(context, entry, tireId, pickingGroupId != -1);
-				if (selection.Contains(new SelectedObject(entry, tireId)) ||
-				    mouseOverSelection == new SelectedObject(entry, tireId) && pickingGroupId == -1) {
+				if ((selection.Contains(new SelectedObject(entry, tireId)) ||
+				    mouseOverSelection == new SelectedObject(entry, tireId)) && pickingGroupId == -1) {
 					RenderUtil.DrawSelected(context,
 						mouseOverSelection == new SelectedObject(entry, tireId)
 							? Color.FromArgb(102, 255, 255, 255)

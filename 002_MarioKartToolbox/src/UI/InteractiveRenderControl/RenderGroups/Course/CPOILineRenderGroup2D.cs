@@ -73,7 +73,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
             {
                 if (_checkPoints.Entries.Count < _checkPointPaths[i].StartIndex + _checkPointPaths[i].Length ||
                     _checkPointPaths[i].StartIndex + _checkPointPaths[i].Length < 0)
-                    break;
+                    continue;
 
                 for (int j = _checkPointPaths[i].StartIndex;
                     j < _checkPointPaths.Entries[i].StartIndex + _checkPointPaths[i].Length - 1;

@@ -53,6 +53,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course {
                 decoder.SetMapData(screen.Screen.ScreenData, LibNitro.Hardware.MapFormat.Text, LibNitro.Hardware.BgFormat.Size_32x32Text);
                 Bitmap map = decoder.Decode((int)screen.Screen.Width, (int)screen.Screen.Height);
                 _map = map.Clone(new Rectangle(0, 0, 256, 192), map.PixelFormat);
+                map.Dispose();
 
                 _mapLoaded = true;
             } catch(Exception) { }

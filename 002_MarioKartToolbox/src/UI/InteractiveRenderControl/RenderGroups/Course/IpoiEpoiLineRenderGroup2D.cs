@@ -44,7 +44,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
 
                 if (_points.Entries.Count < _paths[i].StartIndex + _paths[i].Length ||
                     _paths[i].StartIndex + _paths[i].Length < 0)
-                    break;
+                    continue;
 
                 for (int k = _paths[i].StartIndex; k < _paths.Entries[i].StartIndex + _paths[i].Length - 1; k++)
                 {

@@ -38,7 +38,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                     Gl.glColor3f(_lineColor.R / 255f, _lineColor.G / 255f, _lineColor.B / 255f);
 
                 if (_points.Entries.Count < _paths[i].StartIndex + _paths[i].Length)
-                    break;
+                    continue;
 
                 for (int j = _paths[i].StartIndex; j < _paths.Entries[i].StartIndex + _paths[i].Length - 1; j++)
                 {

@@ -39,7 +39,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
 
                 i++;
                 if (_points.Entries.Count < _paths[pathId].StartIndex + _paths[pathId].Length)
-                    break;
+                    continue;
 
                 //main wire
                 for (int pointId = _paths[pathId].StartIndex; pointId < _paths.Entries[pathId].StartIndex + _paths[pathId].Length - 1; pointId++)
@@ -51,20 +51,20 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                 //goes to path
                 for (int j = 0; j < 8; j++)
                 {
-                    if (_paths[pathId].GoesTo[j] != byte.MaxValue && _paths[pathId].GoesTo[j] < _points.Entries.Count)
+                    if (_paths[pathId].GoesTo[j] != byte.MaxValue && _paths[pathId].GoesTo[j] < _paths.Entries.Count && _paths[_paths[pathId].GoesTo[j]].StartIndex < _points.Entries.Count)
                     {
                         Gl.glVertex2f(_points[_paths[pathId].StartIndex + _paths[pathId].Length - 1].Position.X, _points[_paths[pathId].StartIndex + _paths[pathId].Length - 1].Position.Z);
-                        Gl.glVertex2f(_points[_paths[pathId].GoesTo[j]].Position.X, _points[_paths[pathId].GoesTo[j]].Position.Z);
+                        Gl.glVertex2f(_points[_paths[_paths[pathId].GoesTo[j]].StartIndex].Position.X, _points[_paths[_paths[pathId].GoesTo[j]].StartIndex].Position.Z);
                     }
                 }
 
                 //comes from path
                 for (int j = 0; j < 8; j++)
                 {
-                    if (_paths[pathId].ComesFrom[j] != byte.MaxValue && _paths[pathId].ComesFrom[j] < _points.Entries.Count)
+                    if (_paths[pathId].ComesFrom[j] != byte.MaxValue && _paths[pathId].ComesFrom[j] < _paths.Entries.Count && _paths[_paths[pathId].ComesFrom[j]].StartIndex + _paths[_paths[pathId].ComesFrom[j]].Length - 1 < _points.Entries.Count)
                     {
                         Gl.glVertex2f(_points[_paths[pathId].StartIndex].Position.X, _points[_paths[pathId].StartIndex].Position.Z);
-                        Gl.glVertex2f(_points[_paths[pathId].ComesFrom[j]].Position.X, _points[_paths[pathId].ComesFrom[j]].Position.Z);
+                        Gl.glVertex2f(_points[_paths[_paths[pathId].ComesFrom[j]].StartIndex + _paths[_paths[pathId].ComesFrom[j]].Length - 1].Position.X, _points[_paths[_paths[pathId].ComesFrom[j]].StartIndex + _paths[_paths[pathId].ComesFrom[j]].Length - 1].Position.Z);
                     }
                 }
 

@@ -37,7 +37,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                     Gl.glColor3f(_lineColor.R / 255f, _lineColor.G / 255f, _lineColor.B / 255f);
 
                 if (_points.Entries.Count < _paths[i].StartIndex + _paths[i].Length)
-                    break;
+                    continue;
 
                 for (int j = _paths[i].StartIndex; j < _paths.Entries[i].StartIndex + _paths[i].Length - 1; j++)
                 {
@@ -46,17 +46,17 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                 }
 
                 for (int j = 0; j < 8; j++)
-                    if (_paths[i].GoesTo[j] != 255 && _paths[i].GoesTo[j] < _points.Entries.Count)
+                    if (_paths[i].GoesTo[j] != 255 && _paths[i].GoesTo[j] < _paths.Entries.Count && _paths[_paths[i].GoesTo[j]].StartIndex < _points.Entries.Count)
                     {
                         context.CommandContext.Vertex(_points[_paths[i].StartIndex + _paths[i].Length - 1].Position);
-                        context.CommandContext.Vertex(_points[(int) _paths[i].GoesTo[j]].Position);
+                        context.CommandContext.Vertex(_points[_paths[_paths[i].GoesTo[j]].StartIndex].Position);
                     }
 
                 for (int j = 0; j < 8; j++)
-                    if (_paths[i].ComesFrom[j] != 255 && _paths[i].ComesFrom[j] < _points.Entries.Count)
+                    if (_paths[i].ComesFrom[j] != 255 && _paths[i].ComesFrom[j] < _paths.Entries.Count && _paths[_paths[i].ComesFrom[j]].StartIndex + _paths[_paths[i].ComesFrom[j]].Length - 1 < _points.Entries.Count)
                     {
                         context.CommandContext.Vertex(_points[_paths[i].StartIndex].Position);
-                        context.CommandContext.Vertex(_points[_paths[i].ComesFrom[j]].Position);
+                        context.CommandContext.Vertex(_points[_paths[_paths[i].ComesFrom[j]].StartIndex + _paths[_paths[i].ComesFrom[j]].Length - 1].Position);
                     }
             }
 

@@ -132,6 +132,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                     Gl.glTexCoord2f(1f, 1f); Gl.glVertex2f(  bitmap.Width / 2f,  bitmap.Height / 2f);
                     Gl.glTexCoord2f(0f, 1f); Gl.glVertex2f(-bitmap.Width / 2f,  bitmap.Height / 2f);
                     Gl.glEnd();
+                    bitmap.Dispose();
 
                     Gl.glPopMatrix();
                     if (pickingGroupId == -1)

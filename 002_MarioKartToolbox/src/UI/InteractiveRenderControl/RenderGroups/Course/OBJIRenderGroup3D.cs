@@ -53,8 +53,8 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
 
                 Render(context, entry, pickingGroupId != -1);
 
-                if (selection.Contains(new SelectedObject(entry)) ||
-                    mouseOverSelection == new SelectedObject(entry) && pickingGroupId == -1)
+                if ((selection.Contains(new SelectedObject(entry)) ||
+                    mouseOverSelection == new SelectedObject(entry)) && pickingGroupId == -1)
                     RenderUtil.DrawSelected(context,
                         mouseOverSelection == new SelectedObject(entry)
                             ? Color.FromArgb(102, 255, 255, 255)
