@@ -65,6 +65,32 @@ namespace Tests.Toolbox
                 Assert.Equal(18, Reflect.Field<TabControl>(form, "tabControl2").TabPages.Count);
                 // The start point is drawn with the kart model from KartModelMenu.carc.
                 Assert.Single(Reflect.Field<RenderEntity3D>(form, "_render3D").RenderGroups.OfType<KTPSRenderGroup3D>());
+
+                // Mini-game enemy paths link by path index: the first path's end to the second's start.
+                var points = course.MapData.MiniGameEnemyPoint.Entries;
+                points.Add(new Mepo.MepoEntry {Position = new Vector3(100, 0, 0)});
+                points.Add(new Mepo.MepoEntry {Position = new Vector3(200, 0, 0)});
+                course.MapData.MiniGameEnemyPath[0].Length = 2;
+                course.MapData.MiniGameEnemyPath[0].GoesTo[0] = 1;
+                course.MapData.MiniGameEnemyPath.Entries.Add(new Mepa.MepaEntry {StartIndex = 2, Length = 1, ComesFrom = new byte[] {0, 255, 255, 255, 255, 255, 255, 255}});
+                var recorder = new Tests.LibLevelEditor.RenderControlTests.RecordingContext();
+                Reflect.Field<RenderEntity3D>(form, "_render3D").RenderGroups.OfType<MEPOLineRenderGroup3D>().Single()
+                    .Render(new LibNitro.G3D.RenderContext(recorder), new System.Collections.Generic.List<SelectedObject>(), null, -1);
+                Assert.Equal(new[] {points[0].Position, points[1].Position, points[1].Position, points[2].Position, points[2].Position, points[1].Position},
+                    recorder.Vertices);
+
+                // A bright point colour, whose brighter variant would pass 255, still builds the 3D view.
+                var colors = ConfigManager.Config.CourseEditor.SectionColors;
+                System.Drawing.Color old = colors.PoitColor;
+                colors.PoitColor = System.Drawing.Color.FromArgb(255, 200, 0);
+                try
+                {
+                    typeof(CourseEditor).GetMethod("Init3D", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, null);
+                }
+                finally
+                {
+                    colors.PoitColor = old;
+                }
             }
 
             using (CourseEditor form = Show(course, "mr01"))
@@ -229,6 +255,10 @@ namespace Tests.Toolbox
             NKMD map = course.MapData;
             using (CourseEditor form = Show(course))
             {
+                // With one enemy point no respawn can be made, and the existing one stays.
+                Reflect.Call(form, "GenerateRespawnPoints");
+                Assert.Single(map.KartPointJugem.Entries);
+
                 for (int i = 1; i < 6; i++)
                     map.ItemPoint.Entries.Add(new Ipoi.IpoiEntry {Position = new Vector3(i * 100, 0, 0)});
                 map.ItemPath[0].Length = 6;

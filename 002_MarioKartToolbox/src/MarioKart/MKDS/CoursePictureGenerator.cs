@@ -163,6 +163,8 @@ namespace MarioKartToolbox.MarioKart.MKDS
                 }
             }
 
+            resized.Dispose();
+
             progress?.SetProgress(97, "Creating Palette Data");
             List<ushort> paletteData = new List<ushort>();
             for (int i = 0; i < 7; i++)

@@ -389,8 +389,8 @@ namespace MarioKartToolbox.UI.Course
             }
 
             // Only the first texture SRT animation is used. Any exception while reading it or
-            // building the group is swallowed, and the intro entity then gets no group for this
-            // model.
+            // building the group is swallowed, and the intro entity then gets an unanimated group
+            // for this model.
             if (renderEntity is CourseIntroRenderEntity3D && _courseInfo.MainArchive[name + ".nsbta"] != null)
             {
                 try
@@ -401,6 +401,7 @@ namespace MarioKartToolbox.UI.Course
                 }
                 catch
                 {
+                    renderEntity.AddRenderGroup(new NSBMDRenderGroup3D(mdl.ModelSet.models[0], texture, 0x10));
                 }
             }
             else if (renderEntity is RenderEntity2D)
@@ -688,9 +689,10 @@ namespace MarioKartToolbox.UI.Course
             }
 
             Color color = ConfigManager.Config.CourseEditor.SectionColors.PoitColor;
-            // color2 multiplies each channel by 1.5 and truncates; for example, a channel of 100
-            // becomes 150. POIT passes the base colour first and this brighter one second.
-            Color color2 = Color.FromArgb((int) (color.R * 1.5), (int) (color.G * 1.5), (int) (color.B * 1.5));
+            // color2 multiplies each channel by 1.5, truncates and keeps it at most 255; for
+            // example, a channel of 100 becomes 150 and 200 becomes 255. POIT passes the base
+            // colour first and this brighter one second.
+            Color color2 = Color.FromArgb(Math.Min(255, (int) (color.R * 1.5)), Math.Min(255, (int) (color.G * 1.5)), Math.Min(255, (int) (color.B * 1.5)));
             render3d.AddRenderGroup(_mapData.Point == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.Point, color, color2));
             
             if (_mapData.Point != null && _mapData.Path != null)
@@ -722,9 +724,9 @@ namespace MarioKartToolbox.UI.Course
                 else
                 {
                     // Without the ROM files, start points fall back to point markers. The second
-                    // colour scales each channel by 1.25, so 100 becomes 125.
+                    // colour scales each channel by 1.25, at most 255, so 100 becomes 125.
                     color = ConfigManager.Config.CourseEditor.SectionColors.KtpsColor;
-                    color2 = Color.FromArgb((int) (color.R * 1.25), (int) (color.G * 1.25), (int) (color.B * 1.25));
+                    color2 = Color.FromArgb(Math.Min(255, (int) (color.R * 1.25)), Math.Min(255, (int) (color.G * 1.25)), Math.Min(255, (int) (color.B * 1.25)));
                     render3d.AddRenderGroup(
                         PointRenderGroup.Create3DRenderGroup(_mapData.KartPointStart, color, color2));
                 }
@@ -1328,9 +1330,11 @@ namespace MarioKartToolbox.UI.Course
 
         private void mapTypeComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Computes the same two flags as the map button handler, but does not redraw.
+            // Computes the same two flags as the map button handler, and redraws as it does.
             _localMapRender.Enabled = localGlobalMapButton.Checked && mapTypeComboBox.SelectedIndex == 0;
             _globalMapRender.Enabled = localGlobalMapButton.Checked && mapTypeComboBox.SelectedIndex == 1;
+
+            interactiveRenderControl1.Invalidate();
         }
 
         private void ImportJson(object sender, EventArgs e)
@@ -1470,8 +1474,8 @@ namespace MarioKartToolbox.UI.Course
         }
 
         /// <summary>
-        /// Rebuilds KTPJ from the EPOI route and links each checkpoint to its nearest new respawn.
-        /// The existing KTPJ entries are discarded first.
+        /// Rebuilds KTPJ from the EPOI route and links each checkpoint, if the map has any, to its
+        /// nearest new respawn. The existing KTPJ entries are discarded first.
         /// </summary>
         private void GenerateRespawnPoints(object sender, EventArgs e)
         {
@@ -1495,6 +1499,11 @@ namespace MarioKartToolbox.UI.Course
                 }
                 return nearest;
             }
+
+            // Without enemy or respawn sections, or with fewer than two enemy points, no respawn
+            // can be made, and the existing ones are kept.
+            if (_mapData.EnemyPoint == null || _mapData.KartPointJugem == null || _mapData.EnemyPoint.Entries.Count < 2)
+                return;
 
             // Generate Respawn Points
             _mapData.KartPointJugem.Entries.Clear();
@@ -1540,7 +1549,7 @@ namespace MarioKartToolbox.UI.Course
                 }
             }
 
-            foreach (CpoiEntry cPoint in _mapData.CheckPoint.Entries)
+            foreach (CpoiEntry cPoint in _mapData.CheckPoint?.Entries ?? new List<CpoiEntry>())
             {
                 // Averages the checkpoint's two points into a 2D position for the nearest respawn
                 // search.

@@ -546,7 +546,7 @@ namespace MarioKartToolbox.UI.Course
         /// worker thread while the modal progress dialog blocks this handler. The worker stores the
         /// results in the course and closes the dialog through Invoke, which runs on the UI thread.
         /// Only after ShowDialog returns are the preview reloaded and the course told its picture
-        /// changed.
+        /// changed; a file that cannot be made into a picture shows its error instead.
         /// </summary>
         void GenerateCPClick(object sender, EventArgs e)
         {
@@ -554,14 +554,23 @@ namespace MarioKartToolbox.UI.Course
             {
                 ProgressDialog prog = new ProgressDialog();
                 prog.Text = "Generating Course Picture";
+                Exception error = null;
                 new System.Threading.Thread(() =>
                 {
-                    // The file is read fully into memory before the Bitmap is created, so the
-                    // image file is not held open while the bitmap is in use.
-                    MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.Generate(new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(openFileDialog1.FileName))), MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.CoursePictureQuality.High, out NCLR _palette, out NCGR cGraphics, out NSCR cScreen, prog);
-                   _course.CoursePicturePalette = _palette;
-                   _course.CoursePictureGraphics = cGraphics;
-                   _course.CoursePictureScreen = cScreen;
+                    try
+                    {
+                        // The file is read fully into memory before the Bitmap is created, so the
+                        // image file is not held open while the bitmap is in use.
+                        MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.Generate(new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(openFileDialog1.FileName))), MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.CoursePictureQuality.High, out NCLR _palette, out NCGR cGraphics, out NSCR cScreen, prog);
+                       _course.CoursePicturePalette = _palette;
+                       _course.CoursePictureGraphics = cGraphics;
+                       _course.CoursePictureScreen = cScreen;
+                    }
+                    catch (Exception ex)
+                    {
+                        // A file that is not a readable image leaves the course picture as it was.
+                        error = ex;
+                    }
                    prog.Invoke(new Action(() =>
                        {
                             // Setting the result ends the modal loop; Mono ignores Close() while another
@@ -572,6 +581,11 @@ namespace MarioKartToolbox.UI.Course
 
                 }).Start();
                 prog.ShowDialog();
+                if (error != null)
+                {
+                    MessageBox.Show(error.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 LoadCoursePicture();
                 _course.InvalidateCoursePicture();
             }

@@ -46,8 +46,8 @@ namespace MarioKartToolbox.MarioKart.MKDS.Course
                 MainArchive = _rom.GetArchiveContents("/data/Course/" + _name + ".carc");
                 TexArchive = _rom.GetArchiveContents("/data/Course/" + _name + "Tex.carc");
             }
-            catch
-            { throw new Exception(); }
+            catch (Exception e)
+            { throw new Exception(e.Message, e); }
             ARM9Data = new MKDSARM9CourseData(rom.ARM9, id);
 
             MapData = new NKMD(~MainArchive["course_map.nkm"]);
