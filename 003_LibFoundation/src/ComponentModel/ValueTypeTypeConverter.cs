@@ -29,15 +29,22 @@ namespace LibFoundation.ComponentModel
             if(propertyValues == null) throw new ArgumentNullException("propertyValues");
             
             // Starts from a default instance of the converter's type. Keys that name no writable
-            // property are skipped, and Convert.ChangeType throws if a value cannot be converted
-            // to the property's type.
+            // property are skipped. A value that is not yet of the property's type (or the type a
+            // nullable property holds) is converted, an enum by name or number through Enum.Parse
+            // and anything else through Convert.ChangeType, which throws if it cannot.
             object instance = Activator.CreateInstance(_type);
             
             foreach (DictionaryEntry propertyValue in propertyValues)
             {
                 PropertyInfo property = _type.GetProperty(propertyValue.Key.ToString());
                 if (property != null && property.CanWrite)
-                    property.SetValue(instance, Convert.ChangeType(propertyValue.Value, property.PropertyType), null);
+                {
+                    Type target = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                    object value = propertyValue.Value;
+                    if (value != null && !target.IsInstanceOfType(value))
+                        value = target.IsEnum ? Enum.Parse(target, value.ToString()) : Convert.ChangeType(value, target);
+                    property.SetValue(instance, value, null);
+                }
             }
 
             return instance;

@@ -16,7 +16,12 @@ namespace LibNitro.ComponentModel {
 			foreach(DictionaryEntry Pair in propertyValues) {
 				Property = context.PropertyDescriptor.PropertyType.GetProperty(Pair.Key.ToString());
 				if(Property != null && Property.CanWrite) {
-					Property.SetValue(ReturnValue, Convert.ChangeType(Pair.Value, Property.PropertyType), null);
+					var Target = Nullable.GetUnderlyingType(Property.PropertyType) ?? Property.PropertyType;
+					var Value = Pair.Value;
+					if(Value != null && !Target.IsInstanceOfType(Value)) {
+						Value = Target.IsEnum ? Enum.Parse(Target, Value.ToString()) : Convert.ChangeType(Value, Target);
+					}
+					Property.SetValue(ReturnValue, Value, null);
 				}
 			}
 			return ReturnValue;
