@@ -100,7 +100,8 @@ namespace LibNitroKart.MKDS {
                         new BMG(~rom.GetArchiveContents($"/data/Main2D_{langString}.carc")["common.bmg"]);
                 }
             } catch {
-                throw new Exception($"Error while loading {lang} common.bmg");
+                // An archive that cannot be read leaves this language's entry null, and the
+                // other languages still load.
             }
         }
 
@@ -119,7 +120,9 @@ namespace LibNitroKart.MKDS {
                 if (_commonBmgs[(int)_defaultLanguage] == null)
                     _defaultLanguage = _commonBmgs[0] != null
                         ? MKDSLanguage.English
-                        : MKDSLanguage.Japanese;
+                        : _commonBmgs[(int)MKDSLanguage.Japanese] == null && Array.Exists(_commonBmgs, bmg => bmg != null)
+                            ? (MKDSLanguage)Array.FindIndex(_commonBmgs, bmg => bmg != null)
+                            : MKDSLanguage.Japanese;
             } catch {
             }
         }
@@ -136,7 +139,8 @@ namespace LibNitroKart.MKDS {
                             ~rom.GetArchiveContents($"/data/CharacterKartSelect_{langString}.carc")["kart_select.bmg"]);
                 }
             } catch {
-                throw new Exception($"Error while loading {lang} kart_select.bmg");
+                // An archive that cannot be read leaves this language's entry null, and the
+                // other languages still load.
             }
         }
 
@@ -166,7 +170,8 @@ namespace LibNitroKart.MKDS {
                         new BMG(~rom.GetArchiveContents($"/data/Scene/Menu_{langString}.carc")["mission.bmg"]);
                 }
             } catch {
-                throw new Exception($"Error while loading {lang} mission.bmg");
+                // An archive that cannot be read leaves this language's entry null, and the
+                // other languages still load.
             }
         }
 

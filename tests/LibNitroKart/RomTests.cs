@@ -47,6 +47,13 @@ namespace Tests.LibNitroKart
             var rom = new MKDSRomFile(_imagePath);
             Assert.Equal(MKDSRegion.US, rom.ARM9.Region);
             AssertNames(rom);
+
+            // An Italian message archive that cannot be read leaves Italian unloaded, and the
+            // default language falls back to English.
+            new FSMemoryFile("Main2D_it.carc", (FSDirectory) rom.FSRoot["/data"], new byte[16]);
+            MKDSMessageFiles.Init(rom, MKDSLanguage.Italian);
+            Assert.Equal(SampleImage.CourseDisplayName(76), MKDSMessageFiles.GetCourseMessageById(1));
+            MKDSMessageFiles.Init(rom, MKDSLanguage.English);
         }
 
         [Theory]

@@ -21,7 +21,7 @@ namespace LibNitroKart.MKDS.CharacterKart
         {
             // The whole table is parsed from the start of the buffer; a buffer shorter than 37
             // records makes the reader fail partway through.
-            var er = new EndianBinaryReaderEx(new MemoryStream(data), Endianness.Little);
+            var er = new EndianBinaryReaderEx(new MemoryStream(data), Endianness.LittleEndian);
 
             for (int i = 0; i < 37; i++)
                 Karts[i] = new KartEntry(er);
@@ -30,7 +30,7 @@ namespace LibNitroKart.MKDS.CharacterKart
         public byte[] Write()
         {
             var ms = new MemoryStream();
-            var ew = new EndianBinaryWriterEx(ms, Endianness.Little);
+            var ew = new EndianBinaryWriterEx(ms, Endianness.LittleEndian);
             foreach (var kart in Karts)
                 kart.Write(ew);
             // The bytes are taken before Close, because closing the writer may also close the

@@ -163,10 +163,10 @@ namespace LibNitroKart.MKDS.Course
                 MainArchive = _rom.GetArchiveContents($"/data/Course/{_internalName}.carc");
                 TexArchive = _rom.GetArchiveContents($"/data/Course/{_internalName}Tex.carc");
             }
-            catch
+            catch (Exception e)
             {
-                // Any archive failure surfaces as a plain exception without its original cause.
-                throw new Exception();
+                // Any archive failure surfaces as a plain exception that keeps its message and cause.
+                throw new Exception(e.Message, e);
             }
 
             ARM9Data = new MKDSARM9CourseData(rom.ARM9, id);
@@ -273,7 +273,10 @@ namespace LibNitroKart.MKDS.Course
                         _rom.FSRoot[$"/data/CupPicture/select_cup_nitro{course_picture + 1:D2}_m_picture.NSCR"] ^= CoursePictureScreen.Write();
                     }
                 }
-                catch { }
+                catch (Exception e)
+                {
+                    throw new Exception("The course picture could not be saved: " + e.Message, e);
+                }
             }
 
             // Unlike the individual course, a ROM course always has ARM9Data, so this is never
