@@ -117,12 +117,14 @@ namespace LibNitroKart.MKDS {
                 InitCommonBmg(rom, MKDSLanguage.Japanese);
                 InitCommonBmg(rom, MKDSLanguage.Korean);
 
-                if (_commonBmgs[(int)_defaultLanguage] == null)
+                if (_commonBmgs[(int)_defaultLanguage] == null) {
+                    int firstLoaded = Array.FindIndex(_commonBmgs, bmg => bmg != null);
                     _defaultLanguage = _commonBmgs[0] != null
                         ? MKDSLanguage.English
-                        : _commonBmgs[(int)MKDSLanguage.Japanese] == null && Array.Exists(_commonBmgs, bmg => bmg != null)
-                            ? (MKDSLanguage)Array.FindIndex(_commonBmgs, bmg => bmg != null)
+                        : _commonBmgs[(int)MKDSLanguage.Japanese] == null && firstLoaded >= 0
+                            ? (MKDSLanguage)firstLoaded
                             : MKDSLanguage.Japanese;
+                }
             } catch {
             }
         }
