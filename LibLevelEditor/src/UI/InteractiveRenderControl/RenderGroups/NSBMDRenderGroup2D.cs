@@ -79,7 +79,7 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderGroups
             Tao.OpenGl.Gl.glBindTexture(Tao.OpenGl.Gl.GL_TEXTURE_2D, 0);
             // Depth testing uses LEQUAL only while the models draw; it is set back to ALWAYS at
             // the end.
-            Tao.OpenGl.Gl.glDepthFunc((int) Tao.OpenGl.Gl.GL_LEQUAL);
+            Tao.OpenGl.Gl.glDepthFunc(Tao.OpenGl.Gl.GL_LEQUAL);
 
             Tao.OpenGl.Gl.glPushMatrix();
 
@@ -107,7 +107,7 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderGroups
             Tao.OpenGl.Gl.glDisable(Tao.OpenGl.Gl.GL_CULL_FACE);
             // Depth testing is left at ALWAYS, so whatever is drawn after this group is not hidden
             // by the models.
-            Tao.OpenGl.Gl.glDepthFunc((int) Tao.OpenGl.Gl.GL_ALWAYS);
+            Tao.OpenGl.Gl.glDepthFunc(Tao.OpenGl.Gl.GL_ALWAYS);
 
             if (pickingGroupId != -1)
                 ((OpenGl.DS3DGl) context.CommandContext).EndPicking();
