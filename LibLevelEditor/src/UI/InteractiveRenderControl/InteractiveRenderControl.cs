@@ -264,11 +264,11 @@ namespace LibLevelEditor.UI.InteractiveRenderControl
         /// </summary>
         public RectangleF GetDisplayRect(bool addViewportOffset)
         {
-            var tRatio = Viewport/simpleOpenGlControl1.Width;
-            tRatio *= 2;
-            var bRatio = Viewport/simpleOpenGlControl1.Height;
-            bRatio *= 2;
-            var ratio = tRatio > bRatio ? tRatio : bRatio;
+            var widthRatio = Viewport/simpleOpenGlControl1.Width;
+            widthRatio *= 2;
+            var heightRatio = Viewport/simpleOpenGlControl1.Height;
+            heightRatio *= 2;
+            var ratio = widthRatio > heightRatio ? widthRatio : heightRatio;
 
             if (addViewportOffset)
             {
