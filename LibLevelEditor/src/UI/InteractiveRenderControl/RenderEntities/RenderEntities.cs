@@ -108,13 +108,13 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
         {
             PrepareRender(glControl, displayRect2D, picking);
 
-            PickingResult p = null;
+            PickingResult result = null;
 
-            int o = 0;
+            int displayList = 0;
             if (!picking)
             {
-                o = Gl.glGenLists(1);
-                Gl.glNewList(o, Gl.GL_COMPILE);
+                displayList = Gl.glGenLists(1);
+                Gl.glNewList(displayList, Gl.GL_COMPILE);
             }
 
             Gl.glLoadIdentity();
@@ -144,29 +144,29 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
                 Gl.glEndList();
 
                 Gl.glAlphaFunc(Gl.GL_EQUAL, 1f);
-                Gl.glCallList(o);
+                Gl.glCallList(displayList);
 
                 Gl.glAlphaFunc(Gl.GL_GREATER, 0f);
-                Gl.glCallList(o);
+                Gl.glCallList(displayList);
 
                 Gl.glAlphaFunc(Gl.GL_GREATER, 0f);
-                Gl.glDeleteLists(o, 1);
+                Gl.glDeleteLists(displayList, 1);
             }
 
             if (picking)
             {
-                var dat = new byte[4];
-                Gl.glReadPixels((int)point.X, glControl.Height - (int)point.Y, 1, 1, Gl.GL_BGRA, Gl.GL_UNSIGNED_BYTE, dat);
+                var pixel = new byte[4];
+                Gl.glReadPixels((int)point.X, glControl.Height - (int)point.Y, 1, 1, Gl.GL_BGRA, Gl.GL_UNSIGNED_BYTE, pixel);
                 Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT | Gl.GL_STENCIL_BUFFER_BIT);
 
-                uint v = LibNitro.IO.IOUtil.ReadU32LE(dat, 0);
-                if (v != 0xFFFFFFFF)
+                uint argb = LibNitro.IO.IOUtil.ReadU32LE(pixel, 0);
+                if (argb != 0xFFFFFFFF)
                 {
-                    p = PickingUtil.FromArgb(v);
+                    result = PickingUtil.FromArgb(argb);
                 }
             }
 
-            return p;
+            return result;
         }
     }
 
