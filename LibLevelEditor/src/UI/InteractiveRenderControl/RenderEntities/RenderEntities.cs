@@ -327,8 +327,8 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
             var displayRect = c.GetDisplayRect(true);
             int delta = e.Delta / SystemInformation.MouseWheelScrollDelta;
             Point cursor = c.GlControl.PointToClient(c.PointToScreen(e.Location));
-            float ndcX = cursor.X * displayRect.Width / c.GlControl.Width + displayRect.X;
-            float ndcY = cursor.Y * displayRect.Height / c.GlControl.Height + displayRect.Y;
+            float anchorX = cursor.X * displayRect.Width / c.GlControl.Width + displayRect.X;
+            float anchorY = cursor.Y * displayRect.Height / c.GlControl.Height + displayRect.Y;
             float scrollX, scrollY;
             if (delta < 0)
             {
@@ -371,18 +371,18 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.RenderEntities
                 }
             }
 
-            float scrollLeft = ndcX - scrollX / 2;
-            float scrollTop = ndcY - scrollY / 2;
-            float scrollRight = ndcX + scrollX / 2;
-            float scrollBottom = ndcY + scrollY / 2;
+            float scrollLeft = anchorX - scrollX / 2;
+            float scrollTop = anchorY - scrollY / 2;
+            float scrollRight = anchorX + scrollX / 2;
+            float scrollBottom = anchorY + scrollY / 2;
 
             float cursorX = cursor.X * scrollX / c.GlControl.Width + scrollLeft;
-            scrollLeft += (-cursorX + ndcX);
-            scrollRight += (-cursorX + ndcX);
+            scrollLeft += (-cursorX + anchorX);
+            scrollRight += (-cursorX + anchorX);
 
             float cursorZ = cursor.Y * scrollY / c.GlControl.Height + scrollTop;
-            scrollTop += (-cursorZ + ndcY);
-            scrollBottom += (-cursorZ + ndcY);
+            scrollTop += (-cursorZ + anchorY);
+            scrollBottom += (-cursorZ + anchorY);
 
             float offsetX = (scrollRight - scrollLeft) / 2;
             float offsetY = (scrollBottom - scrollTop) / 2;
