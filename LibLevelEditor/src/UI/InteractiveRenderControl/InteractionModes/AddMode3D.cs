@@ -18,7 +18,6 @@ namespace LibLevelEditor.UI.InteractiveRenderControl.InteractionModes
 
         public override void OnVoidClick(RenderEntities.InteractiveRenderEntity entity, InteractiveRenderControl c, System.Drawing.RectangleF displayRect2D, System.Windows.Forms.MouseEventArgs e)
         {
-            return;
         }
     }
 }
