@@ -98,8 +98,8 @@ namespace LibFoundation.FileSystem
 
             var current = new FSDiskDirectory(path, "/", null);
             
-            var current0 = new DirectoryInfo(path);
-            foreach (var directory in current0.EnumerateDirectories())
+            var directoryInfo = new DirectoryInfo(path);
+            foreach (var directory in directoryInfo.EnumerateDirectories())
             {
                 if (flags.HasFlag(CreationFlags.ArcFolders) && directory.Name.EndsWith("_arc")) continue;
                 var child = CreateFromDisk(directory.FullName, flags);
@@ -108,7 +108,7 @@ namespace LibFoundation.FileSystem
                 current.AddEntry(child);
             }
 
-            foreach (var file in current0.EnumerateFiles())
+            foreach (var file in directoryInfo.EnumerateFiles())
             {
                 if (flags.HasFlag(CreationFlags.ArcFolders) && file.Extension == ".narc") continue;
                 // The file constructors add themselves to current, so the new objects need not be

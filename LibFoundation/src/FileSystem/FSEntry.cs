@@ -19,8 +19,8 @@ namespace LibFoundation.FileSystem
             {
                 if (Parent == null)
                     return Name;
-                string str = Parent.Path;
-                return str + (str == "/" ? Name : "/" + Name);
+                string parentPath = Parent.Path;
+                return parentPath + (parentPath == "/" ? Name : "/" + Name);
             }
         }
 
