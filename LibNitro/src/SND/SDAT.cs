@@ -72,7 +72,7 @@ namespace LibNitro.SND
 
             /// <summary>
             /// A sequence record (12 bytes: file id, bank id, volume, priorities, player). Nothing
-            /// here reads its fields yet; a non-null entry marks a sequence that exists.
+            /// here reads its fields; a non-null entry marks a sequence that exists.
             /// </summary>
             public class SequenceInfo
             {
