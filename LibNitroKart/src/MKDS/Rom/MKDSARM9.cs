@@ -217,7 +217,7 @@ namespace LibNitroKart.MKDS.Rom
                 // Stadium
                 return 54;
 
-            return _arm9.ReadByte((uint)jumpOffset);
+            return _arm9.ReadByte(jumpOffset);
         }
         #endregion
 
@@ -287,8 +287,8 @@ namespace LibNitroKart.MKDS.Rom
 
             CourseNameEntry result = new CourseNameEntry()
             {
-                NameAddress = _arm9.ReadU32LE((uint)(address)),
-                Flags = _arm9.ReadU32LE((uint)(address + 4)),
+                NameAddress = _arm9.ReadU32LE(address),
+                Flags = _arm9.ReadU32LE(address + 4),
             };
 
             return result;
