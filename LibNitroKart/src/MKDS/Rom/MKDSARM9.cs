@@ -414,14 +414,14 @@ namespace LibNitroKart.MKDS.Rom
         /// first pointer to a 0xFFFFFFFF word leads to a name pointer found from the word 8 bytes
         /// past a second pointer.
         /// </summary>
-        public string FindObjectName(ObjectData Object)
+        public string FindObjectName(ObjectData objectData)
         {
             string result;
             //If its 0 or 0xFFFFFFFF, it's not a valid object.
-            if (Object.InitFunctionAPointer != 0 && Object.InitFunctionAPointer != uint.MaxValue)
+            if (objectData.InitFunctionAPointer != 0 && objectData.InitFunctionAPointer != uint.MaxValue)
             {
                 //clear odd bit
-                uint addr = Object.InitFunctionAPointer;
+                uint addr = objectData.InitFunctionAPointer;
                 // Bit 0 is the Thumb marker; clearing it and then adding 2 when bit 1 is set
                 // rounds up to a word, e.g. 0x0209C003 becomes 0x0209C002 and then 0x0209C004.
                 if ((addr & 1) != 0)
@@ -631,12 +631,12 @@ namespace LibNitroKart.MKDS.Rom
         #endregion
 
         /// <summary>
-        /// Reads bytes from Address up to the first zero and turns each byte into one char, so only
+        /// Reads bytes from address up to the first zero and turns each byte into one char, so only
         /// single-byte text comes through unchanged; a leading zero gives an empty string.
         /// </summary>
-        public string GetNTString(uint Address)
+        public string GetNTString(uint address)
         {
-            uint addr = Address;
+            uint addr = address;
             // Find end
             string name = "";
             byte current;
