@@ -185,25 +185,25 @@ namespace LibNitroKart.MKDS.Course
 
             Collision = new KCL(~MainArchive["course_collision.kcl"]);
 
-            var course_picture = rom.ARM9.GetCoursePictureForCourse(id);
-            if (course_picture >= 0)
+            var coursePicture = rom.ARM9.GetCoursePictureForCourse(id);
+            if (coursePicture >= 0)
             {
                 try
                 {
                     // Picture indices 0 to 15 map to nitro files 01 to 16, and 16 up map to retro
                     // files; e.g. index 17 gives select_cup_retro02.
-                    if (course_picture + 1 > 16)
+                    if (coursePicture + 1 > 16)
                     {
-                        course_picture -= 16;
-                        CoursePicturePalette = new NCLR(~_rom.FSRoot[$"/data/CupPicture/select_cup_retro{course_picture + 1:D2}_m_b.NCLR"]);
-                        CoursePictureGraphics = new NCGR(~_rom.FSRoot[$"/data/CupPicture/select_cup_retro{course_picture + 1:D2}_m_b.NCGR"]);
-                        CoursePictureScreen = new NSCR(~_rom.FSRoot[$"/data/CupPicture/select_cup_retro{course_picture + 1:D2}_m_picture.NSCR"]);
+                        coursePicture -= 16;
+                        CoursePicturePalette = new NCLR(~_rom.FSRoot[$"/data/CupPicture/select_cup_retro{coursePicture + 1:D2}_m_b.NCLR"]);
+                        CoursePictureGraphics = new NCGR(~_rom.FSRoot[$"/data/CupPicture/select_cup_retro{coursePicture + 1:D2}_m_b.NCGR"]);
+                        CoursePictureScreen = new NSCR(~_rom.FSRoot[$"/data/CupPicture/select_cup_retro{coursePicture + 1:D2}_m_picture.NSCR"]);
                     }
                     else
                     {
-                        CoursePicturePalette = new NCLR(~_rom.FSRoot[$"/data/CupPicture/select_cup_nitro{course_picture + 1:D2}_m_b.NCLR"]);
-                        CoursePictureGraphics = new NCGR(~_rom.FSRoot[$"/data/CupPicture/select_cup_nitro{course_picture + 1:D2}_m_b.NCGR"]);
-                        CoursePictureScreen = new NSCR(~_rom.FSRoot[$"/data/CupPicture/select_cup_nitro{course_picture + 1:D2}_m_picture.NSCR"]);
+                        CoursePicturePalette = new NCLR(~_rom.FSRoot[$"/data/CupPicture/select_cup_nitro{coursePicture + 1:D2}_m_b.NCLR"]);
+                        CoursePictureGraphics = new NCGR(~_rom.FSRoot[$"/data/CupPicture/select_cup_nitro{coursePicture + 1:D2}_m_b.NCGR"]);
+                        CoursePictureScreen = new NSCR(~_rom.FSRoot[$"/data/CupPicture/select_cup_nitro{coursePicture + 1:D2}_m_picture.NSCR"]);
                     }
                 }
                 catch { }
@@ -252,25 +252,25 @@ namespace LibNitroKart.MKDS.Course
             _rom.SetArchiveContents($"/data/Course/{_internalName}.carc", MainArchive);
             _rom.SetArchiveContents($"/data/Course/{_internalName}Tex.carc", TexArchive);
 
-            var course_picture = _rom.ARM9.GetCoursePictureForCourse(Id);
+            var coursePicture = _rom.ARM9.GetCoursePictureForCourse(Id);
             // The picture index is read again from the ARM9 so save uses the same nitro or retro
             // split as load.
-            if (_invalidatedCoursePicture && course_picture >= 0)
+            if (_invalidatedCoursePicture && coursePicture >= 0)
             {
                 try
                 {
-                    if (course_picture + 1 > 16)
+                    if (coursePicture + 1 > 16)
                     {
-                        course_picture -= 16;
-                        _rom.FSRoot[$"/data/CupPicture/select_cup_retro{course_picture + 1:D2}_m_b.NCLR"] ^= CoursePicturePalette.Write();
-                        _rom.FSRoot[$"/data/CupPicture/select_cup_retro{course_picture + 1:D2}_m_b.NCGR"] ^= CoursePictureGraphics.Write();
-                        _rom.FSRoot[$"/data/CupPicture/select_cup_retro{course_picture + 1:D2}_m_picture.NSCR"] ^= CoursePictureScreen.Write();
+                        coursePicture -= 16;
+                        _rom.FSRoot[$"/data/CupPicture/select_cup_retro{coursePicture + 1:D2}_m_b.NCLR"] ^= CoursePicturePalette.Write();
+                        _rom.FSRoot[$"/data/CupPicture/select_cup_retro{coursePicture + 1:D2}_m_b.NCGR"] ^= CoursePictureGraphics.Write();
+                        _rom.FSRoot[$"/data/CupPicture/select_cup_retro{coursePicture + 1:D2}_m_picture.NSCR"] ^= CoursePictureScreen.Write();
                     }
                     else
                     {
-                        _rom.FSRoot[$"/data/CupPicture/select_cup_nitro{course_picture + 1:D2}_m_b.NCLR"] ^= CoursePicturePalette.Write();
-                        _rom.FSRoot[$"/data/CupPicture/select_cup_nitro{course_picture + 1:D2}_m_b.NCGR"] ^= CoursePictureGraphics.Write();
-                        _rom.FSRoot[$"/data/CupPicture/select_cup_nitro{course_picture + 1:D2}_m_picture.NSCR"] ^= CoursePictureScreen.Write();
+                        _rom.FSRoot[$"/data/CupPicture/select_cup_nitro{coursePicture + 1:D2}_m_b.NCLR"] ^= CoursePicturePalette.Write();
+                        _rom.FSRoot[$"/data/CupPicture/select_cup_nitro{coursePicture + 1:D2}_m_b.NCGR"] ^= CoursePictureGraphics.Write();
+                        _rom.FSRoot[$"/data/CupPicture/select_cup_nitro{coursePicture + 1:D2}_m_picture.NSCR"] ^= CoursePictureScreen.Write();
                     }
                 }
                 catch (Exception e)
@@ -299,10 +299,10 @@ namespace LibNitroKart.MKDS.Course
                 var staffTime = new StaffGhostTime(~_rom.FSRoot["/data/Ghost/staff_ghost_time.bin"]);
                 // Converting to uint drops fractions of a millisecond; the file is rewritten only
                 // if the value changed.
-                var val = (uint)StaffGhostTime.Value.TotalMilliseconds;
-                if (staffTime.TrackTimes[Id - 1] != val)
+                var milliseconds = (uint)StaffGhostTime.Value.TotalMilliseconds;
+                if (staffTime.TrackTimes[Id - 1] != milliseconds)
                 {
-                    staffTime.TrackTimes[Id - 1] = val;
+                    staffTime.TrackTimes[Id - 1] = milliseconds;
                     _rom.FSRoot["/data/Ghost/staff_ghost_time.bin"] ^= staffTime.Write();
                 }
             }
