@@ -100,15 +100,15 @@ namespace LibNitroKart.MKDS.Course
     /// </summary>
     public class MKDSIndividualCourse : MKDSCourse
     {
-        private string mMainPath;
-        private string mTexPath;
+        private string _mainPath;
+        private string _texPath;
 
-        public MKDSIndividualCourse(string MainPath, string TexPath)
+        public MKDSIndividualCourse(string mainPath, string texPath)
         {
-            mMainPath = MainPath;
-            mTexPath = TexPath;
-            MainArchive = new NARC(LZ77.Decompress(File.ReadAllBytes(MainPath))).ToFileSystem();
-            TexArchive = new NARC(LZ77.Decompress(File.ReadAllBytes(TexPath))).ToFileSystem();
+            _mainPath = mainPath;
+            _texPath = texPath;
+            MainArchive = new NARC(LZ77.Decompress(File.ReadAllBytes(mainPath))).ToFileSystem();
+            TexArchive = new NARC(LZ77.Decompress(File.ReadAllBytes(texPath))).ToFileSystem();
             ARM9Data = null;
         }
 
