@@ -211,7 +211,7 @@ namespace LibNitroKart.MKDS.Course
 
             try
             {
-                KartAIparam param = new KartAIparam(~_rom.GetArchiveContents($"/data/KartModelMainA.carc")["kartAIparam.bin"]);
+                KartAIparam param = new KartAIparam(~_rom.GetArchiveContents("/data/KartModelMainA.carc")["kartAIparam.bin"]);
                 // Course id 1 is table entry 0; an id of 0 or over 40 leaves AIParameters null
                 // through the catch.
                 AIParameters = param.CourseEntries[Id - 1];
@@ -287,11 +287,11 @@ namespace LibNitroKart.MKDS.Course
             {
                 // The AI archive is reloaded and only this course's entry replaced, leaving the
                 // other 39 as they are in the image.
-                var parameterArchive = _rom.GetArchiveContents($"/data/KartModelMainA.carc");
+                var parameterArchive = _rom.GetArchiveContents("/data/KartModelMainA.carc");
                 var param = new KartAIparam(~parameterArchive["kartAIparam.bin"]);
                 param.CourseEntries[Id - 1] = AIParameters;
                 parameterArchive["kartAIparam.bin"] ^= param.Write();
-                _rom.SetArchiveContents($"/data/KartModelMainA.carc", parameterArchive);
+                _rom.SetArchiveContents("/data/KartModelMainA.carc", parameterArchive);
             }
 
             if (StaffGhostTime != null)
