@@ -65,11 +65,11 @@ namespace LibNitroKart.MKDS.CharacterKart
             /// Writes the same layout ReadObject reads: 4 ASCII signature bytes without a length
             /// prefix, then the two counts.
             /// </summary>
-            public void Write(EndianBinaryWriter er)
+            public void Write(EndianBinaryWriter ew)
             {
-                er.Write(Signature, System.Text.Encoding.ASCII, false);
-                er.Write(RowCount);
-                er.Write(ColumnCount);
+                ew.Write(Signature, System.Text.Encoding.ASCII, false);
+                ew.Write(RowCount);
+                ew.Write(ColumnCount);
             }
         }
     }
