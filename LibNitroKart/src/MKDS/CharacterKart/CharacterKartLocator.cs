@@ -47,7 +47,7 @@ namespace LibNitroKart.MKDS.CharacterKart
                 case 0:
                     return $"kart/{MKDSConst.CharacterDefinitions[0]}/kart_{MKDSConst.KartDefinitions[kartId]}";
             }
-            return $"kart/{MKDSConst.CharacterDefinitions[charId]}/kart_{MKDSConst.KartDefinitions[kartId]}"; ;
+            return $"kart/{MKDSConst.CharacterDefinitions[charId]}/kart_{MKDSConst.KartDefinitions[kartId]}";
         }
     }
 }
