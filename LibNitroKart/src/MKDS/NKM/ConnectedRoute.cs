@@ -94,13 +94,13 @@ namespace LibNitroKart.MKDS.NKM
         public static ConnectedRoute<T>[] FromNkm<S>(GameDataSection<T> points, GameDataSection<S> paths)
             where S : GameDataSectionEntry, IRouteSection
         {
-            var ret = new ConnectedRoute<T>[paths.Entries.Count];
+            var routes = new ConnectedRoute<T>[paths.Entries.Count];
 
             // Populate route points
             for (int r = 0; r < paths.Entries.Count; r++)
             {
-                ret[r] = new ConnectedRoute<T>();
-                ret[r].Points.AddRange(points.Entries.GetRange(paths[r].StartIndex, paths[r].Length));
+                routes[r] = new ConnectedRoute<T>();
+                routes[r].Points.AddRange(points.Entries.GetRange(paths[r].StartIndex, paths[r].Length));
             }
 
             // Setup next/prev connections
@@ -111,47 +111,47 @@ namespace LibNitroKart.MKDS.NKM
                     // The value 255 marks an unused slot, and a used link keeps its slot position
                     // n.
                     if (paths[r].ComesFrom[n] != 255)
-                        ret[r].Prev[n] = ret[paths[r].ComesFrom[n]];
+                        routes[r].Prev[n] = routes[paths[r].ComesFrom[n]];
                     if (paths[r].GoesTo[n] != 255)
-                        ret[r].Next[n] = ret[paths[r].GoesTo[n]];
+                        routes[r].Next[n] = routes[paths[r].GoesTo[n]];
                 }
             }
 
-            return ret;
+            return routes;
         }
 
         public static void ToNkm<S>(ConnectedRoute<T>[] routes, GameDataSection<T> points, GameDataSection<S> paths)
             where S : GameDataSectionEntry, IRouteSection, new()
         {
-            var paths2 = new S[routes.Length];
-            var points2 = new List<T>();
+            var newPaths = new S[routes.Length];
+            var newPoints = new List<T>();
 
             // Setup points and paths
             for (int r = 0; r < routes.Length; r++)
             {
-                paths2[r] = new S();
+                newPaths[r] = new S();
                 // The running point count makes each route's points follow the previous route's
                 // points in the rebuilt table.
-                paths2[r].StartIndex = (short)points2.Count;
-                paths2[r].Length = (short)routes[r].Points.Count;
+                newPaths[r].StartIndex = (short)newPoints.Count;
+                newPaths[r].Length = (short)routes[r].Points.Count;
                 for (int n = 0; n < 3; n++)
                 {
                     // A link is stored as the linked route's position in the routes array, so that
                     // array's order decides the path numbering.
-                    if (routes[r].Prev[n] != null) paths2[r].ComesFrom[n] = (byte)Array.IndexOf(routes, routes[r].Prev[n]);
-                    else paths2[r].ComesFrom[n] = 255;
-                    if (routes[r].Next[n] != null) paths2[r].GoesTo[n] = (byte)Array.IndexOf(routes, routes[r].Next[n]);
-                    else paths2[r].GoesTo[n] = 255;
+                    if (routes[r].Prev[n] != null) newPaths[r].ComesFrom[n] = (byte)Array.IndexOf(routes, routes[r].Prev[n]);
+                    else newPaths[r].ComesFrom[n] = 255;
+                    if (routes[r].Next[n] != null) newPaths[r].GoesTo[n] = (byte)Array.IndexOf(routes, routes[r].Next[n]);
+                    else newPaths[r].GoesTo[n] = 255;
                 }
 
-                points2.AddRange(routes[r].Points);
+                newPoints.AddRange(routes[r].Points);
             }
 
             // Export
             points.Entries.Clear();
-            points.Entries.AddRange(points2);
+            points.Entries.AddRange(newPoints);
             paths.Entries.Clear();
-            paths.Entries.AddRange(paths2);
+            paths.Entries.AddRange(newPaths);
         }
     }
 }
