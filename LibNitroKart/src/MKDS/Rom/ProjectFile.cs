@@ -66,9 +66,9 @@ namespace LibNitroKart.MKDS.Rom
             XmlSerializer serializer = XmlSerializer.FromTypes(new Type[1] { this.GetType() })[0];
             MemoryStream memoryStream = new MemoryStream();
             serializer.Serialize(memoryStream, this, ns);
-            byte[] array = memoryStream.ToArray();
+            byte[] data = memoryStream.ToArray();
             memoryStream.Close();
-            return array;
+            return data;
         }
     }
 }
