@@ -13,7 +13,7 @@ namespace LibNitroKart.MKDS.Rom
 {
     public class MKDSRomFolder : MKDS
     {
-        #region Fiels
+        #region Fields
         private readonly string _romFolderPath;
 
         private readonly string _romInfoPath;
