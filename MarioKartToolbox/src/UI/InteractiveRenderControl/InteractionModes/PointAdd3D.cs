@@ -37,11 +37,10 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.InteractionModes {
 			var pointEntry = new T {
 				Position = intersection
 			};
-			var p = pointEntry;
-			_points.Entries.Add(p);
+			_points.Entries.Add(pointEntry);
 			c.NotifySectionChanged();
 			c.SelectedObjects.Clear();
-			c.SelectedObjects.Add(new SelectedObject(p, 0));
+			c.SelectedObjects.Add(new SelectedObject(pointEntry, 0));
 			c.NotifySelectionChanged();
 		}
 	}

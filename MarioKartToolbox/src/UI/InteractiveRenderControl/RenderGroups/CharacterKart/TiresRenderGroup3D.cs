@@ -34,8 +34,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.CharacterKar
 					_models.Add(file.Name.Replace(".nsbmd", ""), model.ModelSet.models[0]);
 				}
 				else if (file.Name.EndsWith(".nsbtx")) {
-					var nsbtx = file;
-					byte[] nsbtxData = ~nsbtx;
+					byte[] nsbtxData = ~file;
 					var nsbtex = new NSBTX(nsbtxData);
 					_textures.Add(file.Name.Replace(".nsbtx", ""), nsbtex.TexPlttSet);
 				}

@@ -99,11 +99,10 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                 return false;
             }
 
-            var pos = (obj.SubIndex == 1)
+            position = (obj.SubIndex == 1)
                 ? (((Cpoi.CpoiEntry)obj.Object).Point2.X, 0, ((Cpoi.CpoiEntry) obj.Object).Point2.Y)
                 : (((Cpoi.CpoiEntry) obj.Object).Point1.X, 0, ((Cpoi.CpoiEntry) obj.Object).Point1.Y);
 
-            position = pos;
             return true;
         }
 

@@ -170,10 +170,9 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
             }
 
             var coords = _course.ARM9Data.LocalMapCoords;
-            var final = obj.SubIndex == 1
+            position = obj.SubIndex == 1
                 ? ((float) coords.MaxX, 0, (float) coords.MaxY)
                 : ((float) coords.MinX, 0, (float) coords.MinY);
-            position = final;
             return true;
         }
 
