@@ -92,12 +92,12 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.CharacterKar
 
 			Gl.glEnd();
 			Gl.glPushMatrix();
-			Matrix44 ident = context.CommandContext.GetCurPosMtx();
+			Matrix44 curMtx = context.CommandContext.GetCurPosMtx();
 			context.CommandContext.Scale(new Vector3(16f));
 			Matrix44 scale = context.CommandContext.GetCurPosMtx();
 			context.Sbc.Draw(_renderObjects[KartId]);
 			context.CommandContext.LoadMatrix44(scale);
-			context.CommandContext.LoadMatrix44(ident);
+			context.CommandContext.LoadMatrix44(curMtx);
 			Gl.glPopMatrix();
 		}
 	}

@@ -81,7 +81,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.CharacterKar
 				RenderObj renderObj = _renderObjects[tireEntry.Name];
 				if (picking) ((DS3DGl) context.CommandContext).BeginPicking();
 				Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
-				Matrix44 ident = context.CommandContext.GetCurPosMtx();
+				Matrix44 curMtx = context.CommandContext.GetCurPosMtx();
 				Gl.glPushMatrix();
 				context.CommandContext.Translate(tireEntry.GetTirePositionById(tireId));
 				if (tireId < 2)
@@ -89,7 +89,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.CharacterKar
 				context.CommandContext.Scale(new Vector3(16f));
 				context.Sbc.Draw(renderObj);
 				Gl.glPopMatrix();
-				context.CommandContext.LoadMatrix44(ident);
+				context.CommandContext.LoadMatrix44(curMtx);
 				if (picking) ((DS3DGl) context.CommandContext).EndPicking();
 			}
 		}
@@ -111,10 +111,10 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.CharacterKar
 			position = new Vector3();
 			if (obj == null || !_data.Karts.ToList().Contains(obj.Object as KartOffsetData.KartEntry))
 				return false;
-			var tireId = (obj.Object as KartOffsetData.KartEntry)?.Tires;
+			var tires = (obj.Object as KartOffsetData.KartEntry)?.Tires;
 			int id = obj.SubIndex;
-			if (tireId != null)
-				position = tireId.GetTirePositionById(id);
+			if (tires != null)
+				position = tires.GetTirePositionById(id);
 			return true;
 		}
 	}

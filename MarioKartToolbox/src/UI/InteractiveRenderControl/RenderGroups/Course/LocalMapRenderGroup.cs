@@ -188,22 +188,22 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                     var start = ((float) coords.MinX, 0, (float) coords.MinY);
                     var end = ((float) coords.MaxX, 0, (float) coords.MaxY);
 
-                    Vector3 center = start - position;
-                    Vector3 newSize = (start - center);
-                    Vector3 newSize2 = (end - center);
+                    Vector3 offset = start - position;
+                    Vector3 newMin = (start - offset);
+                    Vector3 newMax = (end - offset);
 
-                    if (newSize2.X >= short.MinValue && newSize2.X <= short.MaxValue &&
-                        (newSize.X >= short.MinValue && newSize.X <= short.MaxValue))
+                    if (newMax.X >= short.MinValue && newMax.X <= short.MaxValue &&
+                        (newMin.X >= short.MinValue && newMin.X <= short.MaxValue))
                     {
-                        coords.MaxX = (short) newSize2.X;
-                        coords.MinX = (short) newSize.X;
+                        coords.MaxX = (short) newMax.X;
+                        coords.MinX = (short) newMin.X;
                     }
 
-                    if (newSize2.Z >= short.MinValue && newSize2.Z <= short.MaxValue &&
-                        (newSize.Z >= short.MinValue && newSize.Z <= short.MaxValue))
+                    if (newMax.Z >= short.MinValue && newMax.Z <= short.MaxValue &&
+                        (newMin.Z >= short.MinValue && newMin.Z <= short.MaxValue))
                     {
-                        coords.MaxY = (short) newSize2.Z;
-                        coords.MinY = (short) newSize.Z;
+                        coords.MaxY = (short) newMax.Z;
+                        coords.MinY = (short) newMin.Z;
                     }
 
                     break;
