@@ -26,7 +26,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course {
             foreach(Area.AreaEntry point in _gameDataSection.Entries) {
                 if(pickingGroupId == -1) {
                     Gl.glBegin(Gl.GL_QUADS);
-                    Gl.glColor4f((float)_areaColor.R / (float)255.0, (float)_areaColor.G / (float)255.0, (float)_areaColor.B / (float)255.0, (float)_areaColor.A / (float)255.0);
+                    Gl.glColor4f(_areaColor.R / 255.0f, _areaColor.G / 255.0f, _areaColor.B / 255.0f, _areaColor.A / 255.0f);
                     Vector3[] cube = point.GetCube();
                     Vector3 v1 = cube[3];
                     Vector3 v2 = cube[5];
@@ -43,9 +43,9 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course {
 
                 if(pickingGroupId != -1) {
                     Color pickId = PickingUtil.ToColor(pickingGroupId, 0, i);
-                    Gl.glColor4f((float)pickId.R / (float)255.0, (float)pickId.G / (float)255.0, (float)pickId.B / (float)255.0, 1.0f);
+                    Gl.glColor4f(pickId.R / 255.0f, pickId.G / 255.0f, pickId.B / 255.0f, 1.0f);
                 } else {
-                    Gl.glColor3f((float)_pointColor.R / (float)255.0, (float)_pointColor.G / (float)255.0, (float)_pointColor.B / (float)255.0);
+                    Gl.glColor3f(_pointColor.R / 255.0f, _pointColor.G / 255.0f, _pointColor.B / 255.0f);
                 }
 
                 Gl.glPointSize(pickingGroupId != -1 ? 6.0f : 5.0f);
@@ -60,7 +60,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course {
                     Gl.glEnd();
                     Gl.glPointSize(5.0f);
                     Gl.glBegin(Gl.GL_POINTS);
-                    Gl.glColor3f((float)_pointColor.R / (float)255.0, (float)_pointColor.G / (float)255.0, (float)_pointColor.B / (float)255.0);
+                    Gl.glColor3f(_pointColor.R / 255.0f, _pointColor.G / 255.0f, _pointColor.B / 255.0f);
                 } else if(pickingGroupId == -1 && mouseOverSelection == new SelectedObject(point)) {
                     Gl.glEnd();
                     Gl.glPointSize(2.0f);
@@ -70,7 +70,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course {
                     Gl.glEnd();
                     Gl.glPointSize(5.0f);
                     Gl.glBegin(Gl.GL_POINTS);
-                    Gl.glColor3f((float)_pointColor.R / (float)255.0, (float)_pointColor.G / (float)255.0, (float)_pointColor.B / (float)255.0);
+                    Gl.glColor3f(_pointColor.R / 255.0f, _pointColor.G / 255.0f, _pointColor.B / 255.0f);
                 }
 
                 Gl.glEnd();

@@ -51,7 +51,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course {
                 decoder.SetImageData(characters.Character.CharacterData, characters.Character.PixelFormat, LibNitro.Hardware.CharFormat.Normal);
                 decoder.SetPalette(palette.Palette.Palette, false);
                 decoder.SetMapData(screen.Screen.ScreenData, LibNitro.Hardware.MapFormat.Text, LibNitro.Hardware.BgFormat.Size_32x32Text);
-                Bitmap map = decoder.Decode((int)screen.Screen.Width, (int)screen.Screen.Height);
+                Bitmap map = decoder.Decode(screen.Screen.Width, screen.Screen.Height);
                 _map = map.Clone(new Rectangle(0, 0, 256, 192), map.PixelFormat);
                 map.Dispose();
 
