@@ -10,7 +10,7 @@ namespace MarioKartToolbox.Discord
 {
     public class RichPresenceManager
     {
-        private static readonly string _cliendId = "YOUR_DISCORD_CLIENT_ID";
+        private static readonly string _clientId = "YOUR_DISCORD_CLIENT_ID";
         private static bool _rpcEnable = false;
 
         private static string _gameName;
@@ -55,7 +55,7 @@ namespace MarioKartToolbox.Discord
             }
 
             _rpcEnable = true;
-            _rpcClient = new DiscordRpcClient(_cliendId);
+            _rpcClient = new DiscordRpcClient(_clientId);
             _rpcClient.Initialize();
 
             // Timestamps.Now makes the shown elapsed time start at this call.
