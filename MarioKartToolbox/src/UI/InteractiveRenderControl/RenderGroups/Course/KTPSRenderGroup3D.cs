@@ -82,7 +82,7 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
             }
         }
 
-        private void Render(RenderContext context, KtpsEntry Object, bool picking)
+        private void Render(RenderContext context, KtpsEntry point, bool picking)
         {
             Tao.OpenGl.Gl.glBindTexture(Tao.OpenGl.Gl.GL_TEXTURE_2D, 0);
 

@@ -67,16 +67,16 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
             }
         }
 
-        private void Render(RenderContext context, Obji.ObjiEntry Object, bool picking)
+        private void Render(RenderContext context, Obji.ObjiEntry entry, bool picking)
         {
-            if (_mkdsObjects.ContainsKey(Object.ObjectID))
+            if (_mkdsObjects.ContainsKey(entry.ObjectID))
             {
                 if (picking)
                     ((DS3DGl)context.CommandContext).BeginPicking();
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
                 Matrix44 mat = context.CommandContext.GetCurPosMtx();
                 Gl.glPushMatrix();
-                _mkdsObjects[Object.ObjectID].Render(Object, context);
+                _mkdsObjects[entry.ObjectID].Render(entry, context);
                 context.CommandContext.LoadMatrix44(mat);
                 Gl.glPopMatrix();
                 if (picking)
@@ -87,11 +87,11 @@ namespace MarioKartToolbox.UI.InteractiveRenderControl.RenderGroups.Course
                 Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
                 Gl.glPushMatrix();
                 Matrix44 mat = context.CommandContext.GetCurPosMtx();
-                context.CommandContext.Translate(Object.Position);
-                context.CommandContext.MultMatrix44(Matrix44.CreateRotationX(Object.Rotation.X));
-                context.CommandContext.MultMatrix44(Matrix44.CreateRotationY(-Object.Rotation.Y));
-                context.CommandContext.MultMatrix44(Matrix44.CreateRotationZ(Object.Rotation.Z));
-                context.CommandContext.Scale(Object.Scale);
+                context.CommandContext.Translate(entry.Position);
+                context.CommandContext.MultMatrix44(Matrix44.CreateRotationX(entry.Rotation.X));
+                context.CommandContext.MultMatrix44(Matrix44.CreateRotationY(-entry.Rotation.Y));
+                context.CommandContext.MultMatrix44(Matrix44.CreateRotationZ(entry.Rotation.Z));
+                context.CommandContext.Scale(entry.Scale);
                 context.CommandContext.Scale(new Vector3(10));
                 Color main = ConfigManager.Config.CourseEditor.SectionColors.ObjiColor;
                 Color border = Color.FromArgb((int) (main.R * 0.75), (int) (main.G * 0.75), (int) (main.B * 0.75));
