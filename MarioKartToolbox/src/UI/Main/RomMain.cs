@@ -127,7 +127,7 @@ namespace MarioKartToolbox.UI.Main
             courseListView.Items.Clear();
             // Exactly one row is added per id, in order, so row index n always holds course id n +
             // 1; `OpenCourseEditor` depends on this mapping.
-            for (var i = 1; i < 0x37; i++)
+            for (var i = 1; i < MKDSARM9.MKDS_NR_COURSES; i++)
             {
                 try
                 {
@@ -171,7 +171,7 @@ namespace MarioKartToolbox.UI.Main
                 var missionDescription = "";
                 try
                 {
-                    missionTable.GetMissionLevel((int)mission.MissionId, out var marioWorld, out var fieldId);
+                    missionTable.GetMissionLevel(mission.MissionId, out var marioWorld, out var fieldId);
                     // World and field are zero-based and shown one-based, and field 8 is shown as
                     // "Boss". For example, world 0 and field 3 give "1-4", and world 2 and field 8
                     // give "3-Boss".
