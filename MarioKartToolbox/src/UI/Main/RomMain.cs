@@ -452,16 +452,16 @@ namespace MarioKartToolbox.UI.Main
         /// </summary>
         private string FindParentArchive(TreeNode node)
         {
-            for (var node2 = node; node2 != null; node2 = node2.Parent)
+            for (var current = node; current != null; current = current.Parent)
             {
-                var view = node2.Tag as FSFile;
-                if (view != null)
+                var file = current.Tag as FSFile;
+                if (file != null)
                 {
-                    var extension = Path.GetExtension(view.Name)?.ToLowerInvariant();
+                    var extension = Path.GetExtension(file.Name)?.ToLowerInvariant();
                     switch (extension)
                     {
                         case ".carc":
-                            return view.Path;
+                            return file.Path;
                     }
                 }
             }
@@ -476,10 +476,10 @@ namespace MarioKartToolbox.UI.Main
         {
             try
             {
-                var view = e.Node.Tag as FSFile;
-                if (view != null)
+                var file = e.Node.Tag as FSFile;
+                if (file != null)
                 {
-                    var extension = Path.GetExtension(view.Name)?.ToLowerInvariant();
+                    var extension = Path.GetExtension(file.Name)?.ToLowerInvariant();
                     switch (extension)
                     {
                         case ".carc":
@@ -487,7 +487,7 @@ namespace MarioKartToolbox.UI.Main
                             // double-click does not add the archive's contents twice.
                             if (e.Node.Nodes.Count == 0)
                             {
-                                foreach (TreeNode archivetreenode in _mkds.GetArchiveContents(view.Path).GetTreeNodes(true)
+                                foreach (TreeNode archivetreenode in _mkds.GetArchiveContents(file.Path).GetTreeNodes(true)
                                     .Nodes.Cast<TreeNode>().ToArray())
                                     e.Node.Nodes.Add(archivetreenode);
 
@@ -497,7 +497,7 @@ namespace MarioKartToolbox.UI.Main
                         case ".bmg":
                             // The search starts at the parent so the message file's own node is
                             // skipped and the containing archive is found.
-                            new BMGEditor(_mkds, view, FindParentArchive(e.Node.Parent)).ShowDialog();
+                            new BMGEditor(_mkds, file, FindParentArchive(e.Node.Parent)).ShowDialog();
                             break;
                     }
                 }
@@ -515,10 +515,10 @@ namespace MarioKartToolbox.UI.Main
         /// </summary>
         private void ExportProjectFolder(object sender, EventArgs e)
         {
-            var sfd = new FolderBrowserDialog();
-            while (sfd.ShowDialog() == DialogResult.OK && sfd.SelectedPath.Length > 0)
+            var dialog = new FolderBrowserDialog();
+            while (dialog.ShowDialog() == DialogResult.OK && dialog.SelectedPath.Length > 0)
             {
-                var dir = new DirectoryInfo(sfd.SelectedPath);
+                var dir = new DirectoryInfo(dialog.SelectedPath);
                 if (dir.GetFileSystemInfos().Length == 0)
                 {
                     var rom = _mkds as MKDSRomFile;
@@ -544,7 +544,7 @@ namespace MarioKartToolbox.UI.Main
 
                 MessageBox.Show("Please select an empty directory!");
             }
-            sfd.Dispose();
+            dialog.Dispose();
         }
 
         /// <summary>
@@ -577,9 +577,9 @@ namespace MarioKartToolbox.UI.Main
         /// </summary>
         private void ShowHelp(object sender, EventArgs e)
         {
-            string tmp_path = System.IO.Path.GetTempFileName();
-            System.IO.File.WriteAllText(tmp_path, "This application can be ran from Commandline to automatize operations.\r\nIn order to open a ROM file (either NDS or XML), type in the name of the application followed up by the path of the ROM file relative to the application's directory.\r\n                \r\nExample:\r\nMarioKartToolbox.exe EditedROM.nds\r\nMarioKartToolbox.exe ..\\roms\\EditedRom.xml\r\n\r\nIf you specify an additional flag -b, then the application will attempt to build a ROM straight away from an xml file instead of opening the Windows Form and waiting for the user input.\r\nIf no argument is specified after -b, the default .xml file to be loaded is going to be default.xml and the default output file is going to be named output.nds.\r\nIf only one argument is specified after -b, that argument will correspond to the path of an .xml file relative to the current directory. The output file will still be named output.nds.\r\nIf two or more arguments are specified after -b, the first argument after -b will be used to point to the path of the xml file relative to the current directory and the second argument\r\nwill be used as a name of the output file.\r\n\r\nThe ROM cannot be built if you attempt to import an NDS file.\r\n\r\nExample:\r\nMarioKartToolbox.exe -b\r\nMarioKartToolbox.exe -b EditedRom.xml\r\nMarioKartToolbox.exe -b ./abc/EditedRom.xml\r\nMarioKartToolbox.exe -b EditedRom.xml ../ExportedRom.nds");
-            System.Diagnostics.Process.Start("notepad.exe", tmp_path);
+            string tempPath = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(tempPath, "This application can be ran from Commandline to automatize operations.\r\nIn order to open a ROM file (either NDS or XML), type in the name of the application followed up by the path of the ROM file relative to the application's directory.\r\n                \r\nExample:\r\nMarioKartToolbox.exe EditedROM.nds\r\nMarioKartToolbox.exe ..\\roms\\EditedRom.xml\r\n\r\nIf you specify an additional flag -b, then the application will attempt to build a ROM straight away from an xml file instead of opening the Windows Form and waiting for the user input.\r\nIf no argument is specified after -b, the default .xml file to be loaded is going to be default.xml and the default output file is going to be named output.nds.\r\nIf only one argument is specified after -b, that argument will correspond to the path of an .xml file relative to the current directory. The output file will still be named output.nds.\r\nIf two or more arguments are specified after -b, the first argument after -b will be used to point to the path of the xml file relative to the current directory and the second argument\r\nwill be used as a name of the output file.\r\n\r\nThe ROM cannot be built if you attempt to import an NDS file.\r\n\r\nExample:\r\nMarioKartToolbox.exe -b\r\nMarioKartToolbox.exe -b EditedRom.xml\r\nMarioKartToolbox.exe -b ./abc/EditedRom.xml\r\nMarioKartToolbox.exe -b EditedRom.xml ../ExportedRom.nds");
+            System.Diagnostics.Process.Start("notepad.exe", tempPath);
         }
 
         protected override void Dispose(bool disposing)
