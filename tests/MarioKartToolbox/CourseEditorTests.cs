@@ -216,7 +216,7 @@ namespace Tests.Toolbox
                     Assert.False(player.Playing);
 
                     // The close confirmation is a message box; what it leads to is the closed handler.
-                    Reflect.Call(form, "Form1_FormClosed", null, new FormClosedEventArgs(CloseReason.UserClosing));
+                    Reflect.Call(form, "CourseEditor_FormClosed", null, new FormClosedEventArgs(CloseReason.UserClosing));
                 }
 
                 string config = File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config.json"));

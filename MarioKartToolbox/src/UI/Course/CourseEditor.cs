@@ -67,7 +67,7 @@ namespace MarioKartToolbox.UI.Course
     public class CourseEditor : System.Windows.Forms.Form
     {
         /// <summary>
-        /// The main editable 3D view. Form1_Load adds it to the render control first, and
+        /// The main editable 3D view. CourseEditor_Load adds it to the render control first, and
         /// mode3DButton_Click relies on that by reaching it as RenderEntities[0].
         /// </summary>
         private RenderEntity3D _render3D;
@@ -300,7 +300,7 @@ namespace MarioKartToolbox.UI.Course
             Text = $"Course Editor ({(_missionName != null ? _missionName + " on " : "")}{_courseInfo.Name})";
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void CourseEditor_Load(object sender, EventArgs e)
         {
             // The Files and Files Tex tabs show the trees of the main and texture archives.
             InitTreeView(treeView1, _courseInfo.MainArchive.GetTreeNodes(true));
@@ -985,7 +985,7 @@ namespace MarioKartToolbox.UI.Course
         /// presence state is cleared and the config is saved, including the show flags changed
         /// during the session.
         /// </summary>
-        private void Form1_FormClosed(object sender, FormClosedEventArgs e)
+        private void CourseEditor_FormClosed(object sender, FormClosedEventArgs e)
         {
             if (_courseIntroPlayer != null)
             {
@@ -1285,7 +1285,7 @@ namespace MarioKartToolbox.UI.Course
             interactiveRenderControl1.Invalidate();
         }
 
-        private void toolStripButton22_Click(object sender, EventArgs e)
+        private void showPointSize2dButton_Click(object sender, EventArgs e)
         {
             // Stores the flag in config and redraws; the flag is not passed to any group here.
             ConfigManager.Config.CourseEditor.Show2D.ShowPointSize = showPointSize2dButton.Checked;
@@ -2316,7 +2316,7 @@ namespace MarioKartToolbox.UI.Course
             showPointSize2dButton.Name = "showPointSize2dButton";
             showPointSize2dButton.Size = new System.Drawing.Size(24, 22);
             showPointSize2dButton.Text = "Show point size";
-            showPointSize2dButton.Click += new System.EventHandler(toolStripButton22_Click);
+            showPointSize2dButton.Click += new System.EventHandler(showPointSize2dButton_Click);
             // 
             // toolStripSeparator7
             // 
@@ -2818,8 +2818,8 @@ namespace MarioKartToolbox.UI.Course
             Name = "CourseEditor";
             Text = "Course Editor";
             FormClosing += new System.Windows.Forms.FormClosingEventHandler(CourseEditor_FormClosing);
-            FormClosed += new System.Windows.Forms.FormClosedEventHandler(Form1_FormClosed);
-            Load += new System.EventHandler(Form1_Load);
+            FormClosed += new System.Windows.Forms.FormClosedEventHandler(CourseEditor_FormClosed);
+            Load += new System.EventHandler(CourseEditor_Load);
             KeyDown += new System.Windows.Forms.KeyEventHandler(CourseEditor_KeyDown);
             splitContainer1.Panel1.ResumeLayout(false);
             splitContainer1.Panel2.ResumeLayout(false);
