@@ -689,18 +689,18 @@ namespace MarioKartToolbox.UI.Course
             }
 
             Color color = ConfigManager.Config.CourseEditor.SectionColors.PoitColor;
-            // color2 multiplies each channel by 1.5, truncates and keeps it at most 255; for
+            // lighterColor multiplies each channel by 1.5, truncates and keeps it at most 255; for
             // example, a channel of 100 becomes 150 and 200 becomes 255. POIT passes the base
             // colour first and this brighter one second.
-            Color color2 = Color.FromArgb(Math.Min(255, (int) (color.R * 1.5)), Math.Min(255, (int) (color.G * 1.5)), Math.Min(255, (int) (color.B * 1.5)));
-            render3d.AddRenderGroup(_mapData.Point == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.Point, color, color2));
+            Color lighterColor = Color.FromArgb(Math.Min(255, (int) (color.R * 1.5)), Math.Min(255, (int) (color.G * 1.5)), Math.Min(255, (int) (color.B * 1.5)));
+            render3d.AddRenderGroup(_mapData.Point == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.Point, color, lighterColor));
             
             if (_mapData.Point != null && _mapData.Path != null)
             {
                 render3d.AddRenderGroup(new POITLineRenderGroup3D(_mapData.Point, _mapData.Path, color));
             }
 
-            Color color3;
+            Color darkerColor;
             // With a KTPS section holding entries, start points are drawn with a kart model read
             // from the ROM when both its model and texture files exist. An absent or empty KTPS
             // section gets no start-point group at all.
@@ -726,79 +726,79 @@ namespace MarioKartToolbox.UI.Course
                     // Without the ROM files, start points fall back to point markers. The second
                     // colour scales each channel by 1.25, at most 255, so 100 becomes 125.
                     color = ConfigManager.Config.CourseEditor.SectionColors.KtpsColor;
-                    color2 = Color.FromArgb(Math.Min(255, (int) (color.R * 1.25)), Math.Min(255, (int) (color.G * 1.25)), Math.Min(255, (int) (color.B * 1.25)));
+                    lighterColor = Color.FromArgb(Math.Min(255, (int) (color.R * 1.25)), Math.Min(255, (int) (color.G * 1.25)), Math.Min(255, (int) (color.B * 1.25)));
                     render3d.AddRenderGroup(
-                        PointRenderGroup.Create3DRenderGroup(_mapData.KartPointStart, color, color2));
+                        PointRenderGroup.Create3DRenderGroup(_mapData.KartPointStart, color, lighterColor));
                 }
             }
 
             // For the remaining sections, a darker variant (0.75 of each channel) is passed first;
-            // for example, a channel of 200 becomes 150. Each section reassigns color and color3
-            // before use.
+            // for example, a channel of 200 becomes 150. Each section reassigns color and
+            // darkerColor before use.
             color = ConfigManager.Config.CourseEditor.SectionColors.KtpjColor;
-            color3 = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
+            darkerColor = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
 
-            render3d.AddRenderGroup(_mapData.KartPointJugem == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointJugem, color3, color));
+            render3d.AddRenderGroup(_mapData.KartPointJugem == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointJugem, darkerColor, color));
 
             color = ConfigManager.Config.CourseEditor.SectionColors.Ktp2Color;
-            color3 = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
+            darkerColor = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
 
-            render3d.AddRenderGroup(_mapData.KartPointSecond == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointSecond, color3, color));
+            render3d.AddRenderGroup(_mapData.KartPointSecond == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointSecond, darkerColor, color));
 
             color = ConfigManager.Config.CourseEditor.SectionColors.KtpcColor;
-            color3 = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
+            darkerColor = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
 
 
-            render3d.AddRenderGroup(_mapData.KartPointCannon == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointCannon, color3, color));
+            render3d.AddRenderGroup(_mapData.KartPointCannon == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointCannon, darkerColor, color));
 
             color = ConfigManager.Config.CourseEditor.SectionColors.KtpmColor;
-            color3 = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
+            darkerColor = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
 
 
-            render3d.AddRenderGroup(_mapData.KartPointMission == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointMission, color3, color));
+            render3d.AddRenderGroup(_mapData.KartPointMission == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.KartPointMission, darkerColor, color));
 
             color = ConfigManager.Config.CourseEditor.SectionColors.IpoiColor;
-            color3 = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
+            darkerColor = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
 
 
             if (_mapData.ItemPoint != null && _mapData.ItemPath != null)
             {
                 render3d.AddRenderGroup(new IpoiEpoiLineRenderGroup3D<IpoiEntry>(_mapData.ItemPoint, _mapData.ItemPath,
-                    color3));
+                    darkerColor));
             }
 
-            render3d.AddRenderGroup(_mapData.ItemPoint == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.ItemPoint, color3, color));
+            render3d.AddRenderGroup(_mapData.ItemPoint == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.ItemPoint, darkerColor, color));
 
             color = ConfigManager.Config.CourseEditor.SectionColors.EpoiColor;
-            color3 = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
+            darkerColor = Color.FromArgb((int) (color.R * 0.75), (int) (color.G * 0.75), (int) (color.B * 0.75));
 
-            // EPOI and MEPO share the enemy colour, and color3 carries over unchanged to the MEPO
-            // groups below.
+            // EPOI and MEPO share the enemy colour, and darkerColor carries over unchanged to the
+            // MEPO groups below.
             if (_mapData.EnemyPoint != null && _mapData.EnemyPath != null)
             {
                 render3d.AddRenderGroup(new IpoiEpoiLineRenderGroup3D<EpoiEntry>(_mapData.EnemyPoint, _mapData.EnemyPath,
-                    color3));
+                    darkerColor));
             }
 
-            render3d.AddRenderGroup(_mapData.EnemyPoint == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.EnemyPoint, color3, color));
+            render3d.AddRenderGroup(_mapData.EnemyPoint == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.EnemyPoint, darkerColor, color));
 
             if (_mapData.MiniGameEnemyPoint != null && _mapData.MiniGameEnemyPath != null)
             {
                 render3d.AddRenderGroup(new MEPOLineRenderGroup3D(_mapData.MiniGameEnemyPoint, _mapData.MiniGameEnemyPath,
-                    color3));
+                    darkerColor));
             }
 
-            render3d.AddRenderGroup(_mapData.MiniGameEnemyPoint == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.MiniGameEnemyPoint, color3, color));
+            render3d.AddRenderGroup(_mapData.MiniGameEnemyPoint == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.MiniGameEnemyPoint, darkerColor, color));
 
             color = ConfigManager.Config.CourseEditor.SectionColors.AreaColor;
-            color3 = Color.FromArgb((int)(color.R * 0.75), (int)(color.G * 0.75), (int)(color.B * 0.75));
+            darkerColor = Color.FromArgb((int)(color.R * 0.75), (int)(color.G * 0.75), (int)(color.B * 0.75));
 
-            render3d.AddRenderGroup(new AREARenderGroup3D(_mapData.Area, color3, color));
+            render3d.AddRenderGroup(new AREARenderGroup3D(_mapData.Area, darkerColor, color));
 
             color = ConfigManager.Config.CourseEditor.SectionColors.CameColor;
-            color3 = Color.FromArgb((int)(color.R * 0.75), (int)(color.G * 0.75), (int)(color.B * 0.75));
+            darkerColor = Color.FromArgb((int)(color.R * 0.75), (int)(color.G * 0.75), (int)(color.B * 0.75));
 
-            render3d.AddRenderGroup(_mapData.Camera == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.Camera, color3, color));
+            render3d.AddRenderGroup(_mapData.Camera == null ? null : PointRenderGroup.Create3DRenderGroup(_mapData.Camera, darkerColor, color));
 
             // The collision group is added after the section groups and starts disabled. Only the
             // Display Collision button turns it on.
@@ -1634,13 +1634,13 @@ namespace MarioKartToolbox.UI.Course
                 _mapData.Path.Entries.Clear();
                 _mapData.Point.Entries.Clear();
 
-                int i2 = 0;
+                int routeIndex = 0;
                 // Kept routes are renumbered in order. For example, with routes 0, 1 and 2 where 1
                 // is unused, route 2 becomes 1, and every OBJI or CAME entry that used it is
                 // rewritten to 1.
                 foreach (PathPointInfo info in paths.Where(x => x.UsedBy.Count > 0))
                 {
-                    info.Path.Index = (byte) i2;
+                    info.Path.Index = (byte) routeIndex;
                     _mapData.Path.Entries.Add(info.Path);
                     _mapData.Point.Entries.AddRange(info.Points);
 
@@ -1649,15 +1649,15 @@ namespace MarioKartToolbox.UI.Course
                         // Section 0 marks an OBJI entry; any other value marks a CAME entry.
                         if (useInfo.Section == 0)
                         {
-                            _mapData.ObjectInformation[useInfo.Index].RouteID = (short) i2;
+                            _mapData.ObjectInformation[useInfo.Index].RouteID = (short) routeIndex;
                         }
                         else
                         {
-                            _mapData.Camera[useInfo.Index].LinkedRoute = (short) i2;
+                            _mapData.Camera[useInfo.Index].LinkedRoute = (short) routeIndex;
                         }
                     }
 
-                    i2++;
+                    routeIndex++;
                 }
 
                 foreach (IGameDataSectionViewer g in _sectionViewers)
