@@ -93,9 +93,9 @@ namespace MarioKartToolbox.UI.Course
             comboBox1.BeginUpdate();
             comboBox1.Items.Clear();
             int id = 0;
-            foreach (SDAT.INFO.SequenceInfo offset in _sdat.InfoBlock.SequenceInfos.Entries)
+            foreach (SDAT.INFO.SequenceInfo sequence in _sdat.InfoBlock.SequenceInfos.Entries)
             {
-                if (offset != null)
+                if (sequence != null)
                 {
                     if (_sdat.SymbolBlock != null && _sdat.SymbolBlock.SequenceSymbols.Entries[id] != null)
                     {
@@ -131,14 +131,14 @@ namespace MarioKartToolbox.UI.Course
 
                 // The palette holds 16-bit colours; they are packed into a little-endian byte
                 // array, two bytes per entry, which is the form Textures.ToBitmap takes here.
-                byte[] _palette = new byte[pal.Palette.Palette.Length * 2];
+                byte[] paletteBytes = new byte[pal.Palette.Palette.Length * 2];
                 for (int i = 0; i < pal.Palette.Palette.Length; i++)
                 {
-                    IOUtil.WriteU16LE(_palette, (i * 2), pal.Palette.Palette[i]);
+                    IOUtil.WriteU16LE(paletteBytes, (i * 2), pal.Palette.Palette[i]);
                 }
                 // The character width and height are scaled by 8 before they are passed in, while
                 // the screen width and height are passed as stored.
-                pictureBox1.Image = Textures.ToBitmap(chars.Character.CharacterData, (int) chars.Character.Width * 8, (int) chars.Character.Height * 8, _palette, scr.Screen.ScreenData, (int) scr.Screen.Width, (int) scr.Screen.Height, chars.Character.PixelFormat, Textures.CharFormat.B8);
+                pictureBox1.Image = Textures.ToBitmap(chars.Character.CharacterData, (int) chars.Character.Width * 8, (int) chars.Character.Height * 8, paletteBytes, scr.Screen.ScreenData, (int) scr.Screen.Width, (int) scr.Screen.Height, chars.Character.PixelFormat, Textures.CharFormat.B8);
             }
 
             // Runs after the preview and before any handlers can react, so the coordinate controls
@@ -304,12 +304,12 @@ namespace MarioKartToolbox.UI.Course
         /// </summary>
         void LoadCoursePicture()
         {
-            byte[] _palette = new byte[_course.CoursePicturePalette.Palette.Palette.Length * 2];
+            byte[] paletteBytes = new byte[_course.CoursePicturePalette.Palette.Palette.Length * 2];
             for (int i = 0; i < _course.CoursePicturePalette.Palette.Palette.Length; i++)
             {
-                IOUtil.WriteU16LE(_palette, (i * 2), _course.CoursePicturePalette.Palette.Palette[i]);
+                IOUtil.WriteU16LE(paletteBytes, (i * 2), _course.CoursePicturePalette.Palette.Palette[i]);
             }
-            pictureBox2.Image = Textures.ToBitmap(_course.CoursePictureGraphics.Character.CharacterData, 0, 0, _palette, _course.CoursePictureScreen.Screen.ScreenData, (int) _course.CoursePictureScreen.Screen.Width, (int) _course.CoursePictureScreen.Screen.Height, _course.CoursePictureGraphics.Character.PixelFormat, Textures.CharFormat.B8, 1);
+            pictureBox2.Image = Textures.ToBitmap(_course.CoursePictureGraphics.Character.CharacterData, 0, 0, paletteBytes, _course.CoursePictureScreen.Screen.ScreenData, (int) _course.CoursePictureScreen.Screen.Width, (int) _course.CoursePictureScreen.Screen.Height, _course.CoursePictureGraphics.Character.PixelFormat, Textures.CharFormat.B8, 1);
         }
 
         /// <summary>
@@ -519,12 +519,12 @@ namespace MarioKartToolbox.UI.Course
             _course.ARM9Data.GlobalMapCoords.MinY = (short) mapMinY;
             _course.ARM9Data.GlobalMapCoords.MaxY = (short) mapMaxY;
 
-            Textures.ConvertBitmap(pic, out byte[] _palette, out byte[] chars, out byte[] scr, Textures.ImageFormat.DS_16_Color, true);
+            Textures.ConvertBitmap(pic, out byte[] paletteBytes, out byte[] chars, out byte[] scr, Textures.ImageFormat.DS_16_Color, true);
             // The converted palette is copied into a zero-padded 512-byte buffer, 256 two-byte
             // colours, before the NCLR is built, and the palette format is then set to
             // DS_256_Color.
             byte[] paletteData = new byte[512];
-            Array.Copy(_palette, paletteData, _palette.Length);
+            Array.Copy(paletteBytes, paletteData, paletteBytes.Length);
             NCLR palette = new NCLR(IOUtil.ReadU16sLE(paletteData, 0, paletteData.Length / 2));
             palette.Palette.PaletteFormat = Textures.ImageFormat.DS_256_Color;
 
@@ -561,8 +561,8 @@ namespace MarioKartToolbox.UI.Course
                     {
                         // The file is read fully into memory before the Bitmap is created, so the
                         // image file is not held open while the bitmap is in use.
-                        MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.Generate(new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(openFileDialog1.FileName))), MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.CoursePictureQuality.High, out NCLR _palette, out NCGR cGraphics, out NSCR cScreen, prog);
-                       _course.CoursePicturePalette = _palette;
+                        MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.Generate(new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(openFileDialog1.FileName))), MarioKartToolbox.MarioKart.MKDS.CoursePictureGenerator.CoursePictureQuality.High, out NCLR cPalette, out NCGR cGraphics, out NSCR cScreen, prog);
+                       _course.CoursePicturePalette = cPalette;
                        _course.CoursePictureGraphics = cGraphics;
                        _course.CoursePictureScreen = cScreen;
                     }
