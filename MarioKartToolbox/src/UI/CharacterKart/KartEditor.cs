@@ -72,10 +72,10 @@ namespace MarioKartToolbox.UI.CharacterKart
 
             _kartList = new ListBox {Dock = DockStyle.Fill, IntegralHeight = false};
             _kartList.Items.AddRange(Enumerable.Range(0, _offsets.Karts.Length)
-                .Select(i => (object) MKDSMessageFiles.GetKartMessageById(i)).ToArray());
+                .Select(i => MKDSMessageFiles.GetKartMessageById(i)).ToArray());
             _characterList = new ListBox {Dock = DockStyle.Bottom, Height = 200, IntegralHeight = false};
             _characterList.Items.AddRange(Enumerable.Range(0, 13)
-                .Select(i => (object) MKDSMessageFiles.GetCharacterMessageById(i)).ToArray());
+                .Select(i => MKDSMessageFiles.GetCharacterMessageById(i)).ToArray());
             var cpuModel = new CheckBox {Text = "CPU model", Dock = DockStyle.Bottom};
             cpuModel.CheckedChanged += (s, e) =>
             {

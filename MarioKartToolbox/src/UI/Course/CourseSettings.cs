@@ -138,7 +138,7 @@ namespace MarioKartToolbox.UI.Course
                 }
                 // The character width and height are scaled by 8 before they are passed in, while
                 // the screen width and height are passed as stored.
-                pictureBox1.Image = Textures.ToBitmap(chars.Character.CharacterData, (int) chars.Character.Width * 8, (int) chars.Character.Height * 8, paletteBytes, scr.Screen.ScreenData, (int) scr.Screen.Width, (int) scr.Screen.Height, chars.Character.PixelFormat, Textures.CharFormat.B8);
+                pictureBox1.Image = Textures.ToBitmap(chars.Character.CharacterData, chars.Character.Width * 8, chars.Character.Height * 8, paletteBytes, scr.Screen.ScreenData, scr.Screen.Width, scr.Screen.Height, chars.Character.PixelFormat, Textures.CharFormat.B8);
             }
 
             // Runs after the preview and before any handlers can react, so the coordinate controls
@@ -309,7 +309,7 @@ namespace MarioKartToolbox.UI.Course
             {
                 IOUtil.WriteU16LE(paletteBytes, (i * 2), _course.CoursePicturePalette.Palette.Palette[i]);
             }
-            pictureBox2.Image = Textures.ToBitmap(_course.CoursePictureGraphics.Character.CharacterData, 0, 0, paletteBytes, _course.CoursePictureScreen.Screen.ScreenData, (int) _course.CoursePictureScreen.Screen.Width, (int) _course.CoursePictureScreen.Screen.Height, _course.CoursePictureGraphics.Character.PixelFormat, Textures.CharFormat.B8, 1);
+            pictureBox2.Image = Textures.ToBitmap(_course.CoursePictureGraphics.Character.CharacterData, 0, 0, paletteBytes, _course.CoursePictureScreen.Screen.ScreenData, _course.CoursePictureScreen.Screen.Width, _course.CoursePictureScreen.Screen.Height, _course.CoursePictureGraphics.Character.PixelFormat, Textures.CharFormat.B8, 1);
         }
 
         /// <summary>
