@@ -129,11 +129,11 @@ namespace MarioKartToolbox.UI.Course
         {
             try
             {
-                var val = row.Cells["StagColorId"].Value;
+                var value = row.Cells["StagColorId"].Value;
 
-                if (val is int valInt)
+                if (value is int colorId)
                 {
-                    switch (valInt)
+                    switch (colorId)
                     {
                         case 0: 
                             row.Cells["StagColorId"].Style.BackColor = _course.MapData.Stage.KclColor1;

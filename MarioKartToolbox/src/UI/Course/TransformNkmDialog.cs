@@ -63,13 +63,13 @@ namespace MarioKartToolbox.UI.Course
             /// </summary>
             public Vector2 Apply(Vector2 point)
             {
-                Vector3 pointDimensions = new Vector3(point.X, 0, point.Y);
+                Vector3 point3D = new Vector3(point.X, 0, point.Y);
 
-                pointDimensions = MathUtil.RotatePoint(pointDimensions, new Vector3(0, (float)Rotation, 0));
-                pointDimensions += Offset;
-                pointDimensions = pointDimensions * ScaleFactor;
+                point3D = MathUtil.RotatePoint(point3D, new Vector3(0, (float)Rotation, 0));
+                point3D += Offset;
+                point3D = point3D * ScaleFactor;
 
-                return new Vector2(pointDimensions.X, pointDimensions.Z);
+                return new Vector2(point3D.X, point3D.Z);
             }
 
             /// <summary>
