@@ -891,11 +891,11 @@ namespace MarioKartToolbox.UI.Course
             propertyGrid1.Refresh();
 
 
-            foreach (IGameDataSectionViewer g in _sectionViewers)
+            foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
             {
                 // The viewer that raised the event keeps its selection; clearing it would drop
                 // what the user just picked.
-                if (g != viewer) g.RemoveSelection();
+                if (sectionViewer != viewer) sectionViewer.RemoveSelection();
             }
 
             interactiveRenderControl1.SelectedObjects.Clear();
@@ -952,11 +952,11 @@ namespace MarioKartToolbox.UI.Course
                 objects.Add(o.Object);
             }
 
-            foreach (IGameDataSectionViewer g in _sectionViewers)
+            foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
             {
                 // Every viewer receives the full object array, whichever section the objects
                 // belong to.
-                g.Select(objects.ToArray());
+                sectionViewer.Select(objects.ToArray());
             }
 
             propertyGrid1.SelectedObjects = objects.ToArray();
@@ -974,9 +974,9 @@ namespace MarioKartToolbox.UI.Course
         {
             interactiveRenderControl1.Invalidate();
 
-            foreach (IGameDataSectionViewer g in _sectionViewers)
+            foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
             {
-                g.UpdateListViewEntry(propertyGrid1.SelectedObjects);
+                sectionViewer.UpdateListViewEntry(propertyGrid1.SelectedObjects);
             }
         }
 
@@ -1141,9 +1141,9 @@ namespace MarioKartToolbox.UI.Course
         /// </summary>
         private void interactiveRenderControl1_SectionChanged(object sender, EventArgs e)
         {
-            foreach (IGameDataSectionViewer g in _sectionViewers)
+            foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
             {
-                g.RefreshListView();
+                sectionViewer.RefreshListView();
             }
         }
 
@@ -1387,9 +1387,9 @@ namespace MarioKartToolbox.UI.Course
                 _mapData.EnemyPath.Entries.AddRange(_mapData.ItemPath.ToEpat().Entries);
             }
 
-            foreach (IGameDataSectionViewer g in _sectionViewers)
+            foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
             {
-                g.RefreshListView();
+                sectionViewer.RefreshListView();
             }
 
             interactiveRenderControl1.Invalidate();
@@ -1412,9 +1412,9 @@ namespace MarioKartToolbox.UI.Course
                 _mapData.ItemPath.Entries.AddRange(_mapData.EnemyPath.ToIpat().Entries);
             }
 
-            foreach (IGameDataSectionViewer g in _sectionViewers)
+            foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
             {
-                g.RefreshListView();
+                sectionViewer.RefreshListView();
             }
 
             interactiveRenderControl1.Invalidate();
@@ -1560,9 +1560,9 @@ namespace MarioKartToolbox.UI.Course
                 cPoint.RespawnID = (byte) findNearestKtpj(averageVec).Index;
             }
 
-            foreach (IGameDataSectionViewer g in _sectionViewers)
+            foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
             {
-                g.RefreshListView();
+                sectionViewer.RefreshListView();
             }
 
             interactiveRenderControl1.Invalidate();
@@ -1660,9 +1660,9 @@ namespace MarioKartToolbox.UI.Course
                     routeIndex++;
                 }
 
-                foreach (IGameDataSectionViewer g in _sectionViewers)
+                foreach (IGameDataSectionViewer sectionViewer in _sectionViewers)
                 {
-                    g.RefreshListView();
+                    sectionViewer.RefreshListView();
                 }
 
                 interactiveRenderControl1.Invalidate();
