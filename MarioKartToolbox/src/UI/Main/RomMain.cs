@@ -487,9 +487,9 @@ namespace MarioKartToolbox.UI.Main
                             // double-click does not add the archive's contents twice.
                             if (e.Node.Nodes.Count == 0)
                             {
-                                foreach (TreeNode archivetreenode in _mkds.GetArchiveContents(file.Path).GetTreeNodes(true)
+                                foreach (TreeNode archiveTreeNode in _mkds.GetArchiveContents(file.Path).GetTreeNodes(true)
                                     .Nodes.Cast<TreeNode>().ToArray())
-                                    e.Node.Nodes.Add(archivetreenode);
+                                    e.Node.Nodes.Add(archiveTreeNode);
 
                                 e.Node.Expand();
                             }
@@ -524,18 +524,18 @@ namespace MarioKartToolbox.UI.Main
                     var rom = _mkds as MKDSRomFile;
                     if (rom != null)
                     {
-                        var projname = dir.Name;
-                        var unpackarc = MessageBox.Show("Do you want to unpack archives?", "Unpack Archives",
+                        var projectName = dir.Name;
+                        var unpackArchives = MessageBox.Show("Do you want to unpack archives?", "Unpack Archives",
                             MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes;
                         // The project is named after the chosen folder and, if the user agrees,
                         // archives are unpacked into separate files.
-                        NDSProjectFile.Create(projname, rom.Rom, dir.FullName, unpackarc);
+                        NDSProjectFile.Create(projectName, rom.Rom, dir.FullName, unpackArchives);
                         if (MessageBox.Show("Do you want to open the newly created project?", "Success",
                                 MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
                         {
                             // Loads the new project from the `.nkproj` file named after the
                             // folder, which replaces the ROM file with the project as `_mkds`.
-                            ReloadRom(Path.Combine(dir.FullName, projname + ".nkproj"));
+                            ReloadRom(Path.Combine(dir.FullName, projectName + ".nkproj"));
                         }
 
                         break;
